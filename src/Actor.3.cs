@@ -1,7 +1,6 @@
 using System;
 using BEPUphysics;
 using BEPUphysics.Constraints.TwoEntity.Joints;
-using VelroTro;
 using BEPUphysics.Constraints.TwoEntity.JointLimits;
 using BEPUphysics.Constraints.TwoEntity.Motors;
 using BEPUphysics.Constraints.TwoEntity;

@@ -12,7 +12,6 @@ using BEPUphysicsDrawer;
 using System.Diagnostics;
 using BEPUphysics.Entities;
 using BEPUphysics.PositionUpdating;
-using StarterKit;
 using BEPUphysics.Settings;
 using BEPUphysics.BroadPhaseSystems;
 using BEPUphysics.CollisionRuleManagement;
