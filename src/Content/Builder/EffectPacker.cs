@@ -57,7 +57,7 @@ namespace ContentBuilder
             public int Slot;
         }
 
-        class Attribute
+        class VertexInput
         {
             public string Name;
             public int Usage;
@@ -100,7 +100,7 @@ namespace ContentBuilder
             string pass = "";
             List<Parameter> parameters = new List<Parameter>();
             List<Sampler> samplers = new List<Sampler>();
-            List<Attribute> attributes = new List<Attribute>();
+            List<VertexInput> attributes = new List<VertexInput>();
             List<Stage> stages = new List<Stage>();
             bool inSection = false;
 
@@ -156,7 +156,7 @@ namespace ContentBuilder
                         samplers.Add(sampler);
                         break;
                     case "attribute":
-                        Attribute attribute = new Attribute();
+                        VertexInput attribute = new VertexInput();
                         attribute.Name = words[1];
                         string semantic = words[2].TrimEnd('0', '1', '2', '3', '4', '5', '6', '7', '8', '9');
                         attribute.Usage = usages[semantic];
@@ -204,7 +204,7 @@ namespace ContentBuilder
                 }
                 if (stage.IsVertex)
                 {
-                    foreach (Attribute attribute in attributes)
+                    foreach (VertexInput attribute in attributes)
                         prologue.Append("attribute vec4 " + attribute.Name + ";\n");
                 }
                 stage.Glsl = prologue.ToString() + "#line 1\n" + stage.Source;
@@ -262,7 +262,7 @@ namespace ContentBuilder
                 if (stage.IsVertex)
                 {
                     writer.Write((byte)attributes.Count);
-                    foreach (Attribute attribute in attributes)
+                    foreach (VertexInput attribute in attributes)
                     {
                         writer.Write(attribute.Name);
                         writer.Write((byte)attribute.Usage);
