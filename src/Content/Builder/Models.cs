@@ -45,22 +45,23 @@ namespace ContentBuilder
         }
 
         /// <summary>
-        /// The pine's branches: an eight-sided cone from a ring at y 0.5 to a tip at y 2.3.
+        /// The pine's branches: an eight-sided cone from a ring at y 0.5 to a tip at y 2.3. The
+        /// game draws them unculled without depth writes, so the far side may land over the near
+        /// side; every face has the same upward normal, so both shade alike.
         /// </summary>
         public static Mesh Cone()
         {
             Mesh mesh = new Mesh();
             const int sides = 8;
             const float radius = 0.55f, bottom = 0.5f, tip = 2.3f;
-            float slope = radius / (tip - bottom);
+            float[] up = { 0, 1, 0 };
             for (int i = 0; i < sides; i++)
             {
-                double a0 = 2 * Math.PI * i / sides, a1 = 2 * Math.PI * (i + 1) / sides, am = (a0 + a1) / 2;
+                double a0 = 2 * Math.PI * i / sides, a1 = 2 * Math.PI * (i + 1) / sides;
                 float[] p0 = { radius * (float)Math.Cos(a0), bottom, radius * (float)Math.Sin(a0) };
                 float[] p1 = { radius * (float)Math.Cos(a1), bottom, radius * (float)Math.Sin(a1) };
-                float[] n = Normalize(new float[] { (float)Math.Cos(am), slope, (float)Math.Sin(am) });
                 // Seen from outside, the angle grows to the left.
-                mesh.Triangle(new float[] { 0, tip, 0 }, p0, p1, n, 0.5f, 0.5f);
+                mesh.Triangle(new float[] { 0, tip, 0 }, p0, p1, up, 0.5f, 0.5f);
             }
             return mesh;
         }
@@ -219,12 +220,6 @@ namespace ContentBuilder
         static float[] Sum(float[] c, float a, float[] r, float b, float[] u)
         {
             return new float[] { c[0] + a * r[0] + b * u[0], c[1] + a * r[1] + b * u[1], c[2] + a * r[2] + b * u[2] };
-        }
-
-        static float[] Normalize(float[] v)
-        {
-            float l = (float)Math.Sqrt(v[0] * v[0] + v[1] * v[1] + v[2] * v[2]);
-            return new float[] { v[0] / l, v[1] / l, v[2] / l };
         }
 
         /// <summary>
