@@ -25,6 +25,12 @@ namespace BEPUphysics.Collidables
         private RigidBody body;
         private ulong id;
 
+        // Room for the corner contacts of one box.
+        private readonly Vector3[] cornerPoints = new Vector3[8];
+        private readonly Vector3[] surfacePoints = new Vector3[8];
+        private readonly Vector3[] normals = new Vector3[8];
+        private readonly float[] depths = new float[8];
+
         public Terrain(float[,] heights, AffineTransform worldTransform)
         {
             this.heights = heights;
@@ -52,6 +58,8 @@ namespace BEPUphysics.Collidables
 
         public void GetNormal(int i, int j, out Vector3 normal)
         {
+            i = Math.Clamp(i, 0, xLength - 1);
+            j = Math.Clamp(j, 0, zLength - 1);
             Vector3 left, right, back, front;
             GetPosition(i - 1, j, out left);
             GetPosition(i + 1, j, out right);
@@ -94,8 +102,9 @@ namespace BEPUphysics.Collidables
             this.space = null;
         }
 
-        // Registers a contact for every corner of the shape's box that lies under the surface,
-        // less than Thickness deep.
+        // Registers contacts for the corners of the shape's box that lie under the surface, less
+        // than Thickness deep: the four deepest, so that a box sunk whole is pushed up by its
+        // lowest corners.
         internal void Collide(RigidBodyShape shape)
         {
             BoxShape box = shape as BoxShape;
@@ -107,20 +116,42 @@ namespace BEPUphysics.Collidables
             JVector half = box.Size * 0.5f;
             JQuaternion orientation = other.Orientation;
             JVector position = other.Position;
+            int count = 0;
             for (int corner = 0; corner < 8; corner++)
             {
                 JVector local = new JVector(
                     (corner & 1) == 0 ? -half.X : half.X,
                     (corner & 2) == 0 ? -half.Y : half.Y,
                     (corner & 4) == 0 ? -half.Z : half.Z);
-                JVector world = position + JVector.Transform(local, orientation);
+                Vector3 world = Conversions.ToXna(position + JVector.Transform(local, orientation));
                 Vector3 surfacePoint, normal;
-                if (GetContact(Conversions.ToXna(world), out surfacePoint, out normal))
+                if (GetContact(world, out surfacePoint, out normal))
                 {
-                    JVector point1 = Conversions.ToJ(surfacePoint);
-                    JVector jNormal = Conversions.ToJ(normal);
-                    space.World.RegisterContact(id, shape.ShapeId, body, other, point1, world, jNormal, ContactData.SolveMode.None);
+                    cornerPoints[count] = world;
+                    surfacePoints[count] = surfacePoint;
+                    normals[count] = normal;
+                    depths[count] = Vector3.Dot(surfacePoint - world, normal);
+                    count++;
                 }
+            }
+            for (int n = 0; n < count && n < 4; n++)
+            {
+                int deepest = n;
+                for (int k = n + 1; k < count; k++)
+                {
+                    if (depths[k] > depths[deepest])
+                    {
+                        deepest = k;
+                    }
+                }
+                JVector point1 = Conversions.ToJ(surfacePoints[deepest]);
+                JVector point2 = Conversions.ToJ(cornerPoints[deepest]);
+                JVector jNormal = Conversions.ToJ(normals[deepest]);
+                space.World.RegisterContact(id, shape.ShapeId, body, other, point1, point2, jNormal, ContactData.SolveMode.None);
+                depths[deepest] = depths[n];
+                cornerPoints[deepest] = cornerPoints[n];
+                surfacePoints[deepest] = surfacePoints[n];
+                normals[deepest] = normals[n];
             }
         }
 
