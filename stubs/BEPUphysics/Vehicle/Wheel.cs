@@ -2,7 +2,7 @@
 // spring and damper and its sideways friction.
 using System;
 using BEPUphysics.BroadPhaseSystems;
-using BEPUphysics.Constraints;
+using BEPUphysics.CollisionRuleManagement;
 using Jitter2.Dynamics;
 using Microsoft.Xna.Framework;
 
@@ -66,7 +66,7 @@ namespace BEPUphysics.Vehicle
             {
                 return false;
             }
-            return CollisionRuleHelper.IsNormal(shape.CollisionRules, entry.CollisionRules);
+            return CollisionRules.GetCollisionRule(shape.CollisionRules, entry.CollisionRules) == CollisionRule.Normal;
         }
 
         /// <summary>
@@ -151,7 +151,7 @@ namespace BEPUphysics.Vehicle
 
         static Vector3 VelocityAt(RigidBody body, Vector3 offset)
         {
-            return JitterMath.ToXna(body.Velocity) + Vector3.Cross(JitterMath.ToXna(body.AngularVelocity), offset);
+            return Conversions.ToXna(body.Velocity) + Vector3.Cross(Conversions.ToXna(body.AngularVelocity), offset);
         }
 
         /// <summary>
@@ -160,15 +160,15 @@ namespace BEPUphysics.Vehicle
         static float InverseMass(RigidBody body, Vector3 offset, Vector3 direction)
         {
             ref RigidBodyData data = ref body.Data;
-            Vector3 inverseMass = JitterMath.ToXna(data.InverseMassVector);
+            Vector3 inverseMass = Conversions.ToXna(data.InverseMassVector);
             Vector3 arm = Vector3.Cross(offset, direction);
-            Vector3 turn = JitterMath.ToXna(Jitter2.LinearMath.JVector.Transform(JitterMath.ToJitter(arm), data.InverseInertiaWorld));
+            Vector3 turn = Conversions.ToXna(Jitter2.LinearMath.JVector.Transform(Conversions.ToJ(arm), data.InverseInertiaWorld));
             return Vector3.Dot(direction * inverseMass, direction) + Vector3.Dot(turn, arm);
         }
 
         static void ApplyImpulse(RigidBody body, Vector3 offset, Vector3 impulse)
         {
-            body.ApplyImpulse(JitterMath.ToJitter(impulse), body.Position + JitterMath.ToJitter(offset), true);
+            body.ApplyImpulse(Conversions.ToJ(impulse), body.Position + Conversions.ToJ(offset), true);
         }
     }
 }

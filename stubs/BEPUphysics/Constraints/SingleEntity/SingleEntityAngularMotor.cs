@@ -6,6 +6,7 @@ using Jitter2;
 using Jitter2.Dynamics;
 using Jitter2.Dynamics.Constraints;
 using Jitter2.LinearMath;
+using Microsoft.Xna.Framework;
 
 namespace BEPUphysics.Constraints.SingleEntity
 {
@@ -37,7 +38,7 @@ namespace BEPUphysics.Constraints.SingleEntity
         {
             // Body 1 is the world's null body, whose orientation is the identity.
             AngularServo servo = world.CreateConstraint<AngularServo>(b, a);
-            target = JitterMath.ToJitter(settings.Servo.Goal);
+            target = Conversions.ToJ(Quaternion.Normalize(settings.Servo.Goal));
             servo.Initialize(target);
             servo.MaximumTorque = float.PositiveInfinity;
             return new Constraint[] { servo };
@@ -46,7 +47,7 @@ namespace BEPUphysics.Constraints.SingleEntity
         internal override void UpdatePieces(Constraint[] pieces, float dt)
         {
             AngularServo servo = (AngularServo)pieces[0];
-            JQuaternion next = JitterMath.ToJitter(settings.Servo.Goal);
+            JQuaternion next = Conversions.ToJ(Quaternion.Normalize(settings.Servo.Goal));
             if (!next.Equals(target))
             {
                 target = next;

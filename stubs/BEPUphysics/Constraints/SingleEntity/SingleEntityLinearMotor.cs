@@ -42,7 +42,7 @@ namespace BEPUphysics.Constraints.SingleEntity
             LinearServo servo = world.CreateConstraint<LinearServo>(b, a);
             target = settings.Servo.Goal;
             Vector3 attached = entityA.Position + Vector3.Transform(localPoint, entityA.Orientation);
-            servo.Initialize(JitterMath.ToJitter(target), JitterMath.ToJitter(attached));
+            servo.Initialize(Conversions.ToJ(target), Conversions.ToJ(attached));
             servo.MaximumForce = float.PositiveInfinity;
             return new Constraint[] { servo };
         }
@@ -53,7 +53,7 @@ namespace BEPUphysics.Constraints.SingleEntity
             if (settings.Servo.Goal != target)
             {
                 target = settings.Servo.Goal;
-                servo.Anchor1 = JitterMath.ToJitter(target);
+                servo.Anchor1 = Conversions.ToJ(target);
             }
             float softness, errorReduction;
             settings.Servo.SpringSettings.Compute(dt, out softness, out errorReduction);

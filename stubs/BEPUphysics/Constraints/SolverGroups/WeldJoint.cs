@@ -29,14 +29,14 @@ namespace BEPUphysics.Constraints.SolverGroups
             Vector3 anchor = (connectionA.Position + connectionB.Position) / 2;
             localAnchorA = Vector3.Transform(anchor - connectionA.Position, Quaternion.Conjugate(connectionA.Orientation));
             localAnchorB = Vector3.Transform(anchor - connectionB.Position, Quaternion.Conjugate(connectionB.Orientation));
-            relativeOrientation = JitterMath.ToJitter(Quaternion.Normalize(Quaternion.Conjugate(connectionA.Orientation) * connectionB.Orientation));
+            relativeOrientation = Conversions.ToJ(Quaternion.Normalize(Quaternion.Conjugate(connectionA.Orientation) * connectionB.Orientation));
         }
 
         internal override Constraint[] CreatePieces(World world, RigidBody a, RigidBody b)
         {
             BallSocket socket = world.CreateConstraint<BallSocket>(a, b);
-            socket.Initialize(JitterMath.ToJitter(entityA.Position + Vector3.Transform(localAnchorA, entityA.Orientation)));
-            socket.Anchor2 = JitterMath.ToJitter(entityB.Position + Vector3.Transform(localAnchorB, entityB.Orientation));
+            socket.Initialize(Conversions.ToJ(entityA.Position + Vector3.Transform(localAnchorA, entityA.Orientation)));
+            socket.Anchor2 = Conversions.ToJ(entityB.Position + Vector3.Transform(localAnchorB, entityB.Orientation));
             AngularServo servo = world.CreateConstraint<AngularServo>(a, b);
             servo.Initialize(relativeOrientation);
             servo.MaximumTorque = float.PositiveInfinity;

@@ -32,8 +32,8 @@ namespace BEPUphysics.Constraints.TwoEntity.JointLimits
         internal override Constraint[] CreatePieces(World world, RigidBody a, RigidBody b)
         {
             ConeLimit cone = world.CreateConstraint<ConeLimit>(a, b);
-            cone.Initialize(JitterMath.ToJitter(Vector3.Transform(localAxisA, entityA.Orientation)),
-                JitterMath.ToJitter(Vector3.Transform(localAxisB, entityB.Orientation)),
+            cone.Initialize(Conversions.ToJ(Vector3.Transform(localAxisA, entityA.Orientation)),
+                Conversions.ToJ(Vector3.Transform(localAxisB, entityB.Orientation)),
                 new AngularLimit(JAngle.FromRadian(0), JAngle.FromRadian(maximumAngle)));
             return new Constraint[] { cone };
         }

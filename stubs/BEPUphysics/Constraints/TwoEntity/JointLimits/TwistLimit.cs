@@ -36,8 +36,8 @@ namespace BEPUphysics.Constraints.TwoEntity.JointLimits
         internal override Constraint[] CreatePieces(World world, RigidBody a, RigidBody b)
         {
             TwistAngle twist = world.CreateConstraint<TwistAngle>(a, b);
-            twist.Initialize(JitterMath.ToJitter(Vector3.Transform(localAxisA, entityA.Orientation)),
-                JitterMath.ToJitter(Vector3.Transform(localAxisB, entityB.Orientation)),
+            twist.Initialize(Conversions.ToJ(Vector3.Transform(localAxisA, entityA.Orientation)),
+                Conversions.ToJ(Vector3.Transform(localAxisB, entityB.Orientation)),
                 new AngularLimit(JAngle.FromRadian(minimumAngle), JAngle.FromRadian(maximumAngle)));
             return new Constraint[] { twist };
         }

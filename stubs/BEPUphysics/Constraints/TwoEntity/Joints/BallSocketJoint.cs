@@ -47,8 +47,8 @@ namespace BEPUphysics.Constraints.TwoEntity.Joints
         internal override Constraint[] CreatePieces(World world, RigidBody a, RigidBody b)
         {
             BallSocket socket = world.CreateConstraint<BallSocket>(a, b);
-            socket.Initialize(JitterMath.ToJitter(AnchorOf(entityA, localAnchorA)));
-            socket.Anchor2 = JitterMath.ToJitter(AnchorOf(entityB, localAnchorB));
+            socket.Initialize(Conversions.ToJ(AnchorOf(entityA, localAnchorA)));
+            socket.Anchor2 = Conversions.ToJ(AnchorOf(entityB, localAnchorB));
             return new Constraint[] { socket };
         }
 

@@ -69,7 +69,7 @@ namespace BEPUphysics.Constraints.TwoEntity.Motors
 
         JQuaternion Target()
         {
-            return JitterMath.ToJitter(basis.rotation * settings.Servo.Goal);
+            return Conversions.ToJ(Quaternion.Normalize(basis.rotation * settings.Servo.Goal));
         }
     }
 }
