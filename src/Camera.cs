@@ -101,7 +101,7 @@ namespace AvatarPoser
                 Vector3 target = entityToChase.Position + offsetFromChaseTarget;
                 if (transformOffset)
                 {
-                    target = entityToChase.Position + Vector3.Transform(offsetFromChaseTarget, entityToChase.OrientationMatrix);
+                    target = entityToChase.Position + Vector3.Transform(offsetFromChaseTarget, entityToChase.Orientation);
                 }
 
                 // The heading angle turns Forward onto v; Yaw and Pitch orbit from there.
