@@ -64,8 +64,9 @@ namespace Microsoft.Xna.Framework.Input
         }
 
         /// <summary>
-        /// A held key gives a full stick, trigger or button; the left stick keys also press the
-        /// D-pad. Two stick keys at once give a diagonal of length 1, as a real stick would.
+        /// A held key gives a full stick, trigger or button; a pulled trigger also presses
+        /// Buttons.LeftTrigger or RightTrigger, which the game reads, and the left stick keys
+        /// also press the D-pad. Two stick keys at once give a diagonal of length 1, as a real stick would.
         /// </summary>
         static GamePadState FromKeyboard(KeyboardState keyboard, Keys[] keys)
         {
@@ -75,6 +76,10 @@ namespace Microsoft.Xna.Framework.Input
             float rightTrigger = keyboard.IsKeyDown(keys[9]) ? 1.0f : 0.0f;
 
             Buttons buttons = 0;
+            if (leftTrigger > 0.0f)
+                buttons |= Buttons.LeftTrigger;
+            if (rightTrigger > 0.0f)
+                buttons |= Buttons.RightTrigger;
             if (keyboard.IsKeyDown(keys[0]))
                 buttons |= Buttons.DPadUp;
             if (keyboard.IsKeyDown(keys[1]))
