@@ -1,8 +1,8 @@
 // Stands in for Microsoft.Xna.Framework.GamerServices.AvatarRenderer of XNA 4.0 (Xbox 360
 // avatars). There is no avatar model here: it holds a 71-bone skeleton built from the game's own
 // bone table (src/Actor.2.cs), a T-pose whose root is at the feet and whose root-to-head height is
-// the description's Height, and draws the posed skeleton as plain lines. Expressions and lights
-// are kept but not drawn.
+// the description's Height, and draws the posed skeleton as plain lines. Expressions are ignored;
+// the lights are kept but not used.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
