@@ -413,8 +413,8 @@ namespace AvatarPoser
                     b.MakeDead();
                     // The sw and tw limits are enabled only while dead to keep the limp joints
                     // within a range; ResetPlayer switches them off again.
-                    b.sw.IsActive = true;
-                    b.tw.IsActive = true;
+                    b.sw?.IsActive = true;
+                    b.tw?.IsActive = true;
                 }
                 i++;
             }
@@ -503,8 +503,8 @@ namespace AvatarPoser
                     b.MakeAlive();
                     b.bMotor.IsActive = true;
 
-                    b.sw.IsActive = false;
-                    b.tw.IsActive = false;
+                    b.sw?.IsActive = false;
+                    b.tw?.IsActive = false;
                 }
                 i++;
             }
