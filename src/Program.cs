@@ -11,14 +11,21 @@ namespace AvatarPoser
         {
             using (Game1 game = new Game1())
             {
-                // The device is made in Run, so the HiDef profile (32-bit indices, instancing) is
-                // asked for here, after the constructor has made the GraphicsDeviceManager.
-                Game1.graphics.GraphicsProfile = GraphicsProfile.HiDef;
-                // PreferMultiSampling asks MonoGame for 32 samples, which OpenGL drivers refuse;
-                // the Xbox 360 gave 4.
-                Game1.graphics.PreparingDeviceSettings += (sender, e) => e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 4;
+                PrepareDevice();
                 game.Run();
             }
+        }
+
+        /// <summary>
+        /// The device is made in Run, so the settings the Xbox 360 gave by itself are asked for
+        /// here, after the constructor has made the GraphicsDeviceManager: the HiDef profile
+        /// (32-bit indices, instancing), and 4 samples where PreferMultiSampling would ask
+        /// MonoGame for 32, which OpenGL drivers refuse.
+        /// </summary>
+        internal static void PrepareDevice()
+        {
+            Game1.graphics.GraphicsProfile = GraphicsProfile.HiDef;
+            Game1.graphics.PreparingDeviceSettings += (sender, e) => e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 4;
         }
     }
 }
