@@ -143,10 +143,6 @@ namespace BEPUphysics
         public bool RayCast(Ray ray, float maximumLength, Func<BroadPhaseEntry, bool> filter, out RayCastResult result)
         {
             result = default(RayCastResult);
-            if (World.IsDisposed)
-            {
-                return false;
-            }
             IDynamicTreeProxy proxy;
             JVector normal;
             float lambda;

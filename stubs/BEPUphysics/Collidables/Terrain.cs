@@ -92,11 +92,8 @@ namespace BEPUphysics.Collidables
 
         internal void OnRemoved(Space space)
         {
-            if (!space.World.IsDisposed)
-            {
-                space.World.DynamicTree.RemoveProxy(proxy);
-                space.World.Remove(body);
-            }
+            space.World.DynamicTree.RemoveProxy(proxy);
+            space.World.Remove(body);
             proxy = null;
             body = null;
             this.space = null;

@@ -223,10 +223,7 @@ namespace BEPUphysics.Entities
                 orientation = Conversions.ToXna(Body.Orientation);
                 linearVelocity = Conversions.ToXna(Body.Velocity);
                 angularVelocity = Conversions.ToXna(Body.AngularVelocity);
-                if (!space.World.IsDisposed)
-                {
-                    space.World.Remove(Body);
-                }
+                space.World.Remove(Body);
                 Body = null;
             }
             Space = null;
