@@ -252,7 +252,7 @@ namespace BEPUphysics
                     Material mb = MaterialOf(b);
                     data.Friction = (ma.StaticFriction + ma.KineticFriction + mb.StaticFriction + mb.KineticFriction) / 4;
                     data.Restitution = Math.Max(ma.Bounciness, mb.Bounciness);
-                    if ((data.UsageMask & ContactData.MaskContactAll) != 0)
+                    if (data.UsageMask != 0)
                     {
                         touchingNow.Add(a.Id < b.Id ? (a, b) : (b, a));
                     }
