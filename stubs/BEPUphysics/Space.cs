@@ -40,7 +40,7 @@ namespace BEPUphysics
             World = new World();
             World.Gravity = JVector.Zero;
             World.AllowDeactivation = false;
-            World.BroadPhaseFilter = new SpaceBroadPhaseFilter();
+            World.BroadPhaseFilter = new SpaceBroadPhaseFilter(this);
             World.PreStep += OnPreStep;
             TimeStepSettings = new TimeStepSettings();
             ForceUpdater = new ForceUpdater();
@@ -228,7 +228,9 @@ namespace BEPUphysics
         }
 
         // Finds the pairs that touch now, sets their friction and bounciness from the two
-        // materials, and raises the events of pairs that started or stopped touching.
+        // materials, and raises the events of pairs that started or stopped touching. A pair
+        // touches while one of its contacts is valid or was solved in this step, so contacts that
+        // break as a body slides and are found again next step do not end the touch.
         private void DispatchCollisionEvents()
         {
             touchingNow.Clear();

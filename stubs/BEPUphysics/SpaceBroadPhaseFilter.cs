@@ -1,7 +1,6 @@
 // Part of the BEPUphysics stand-in: Jitter2's broad-phase filter for a Space. It applies the
 // collision rules (only pairs whose rule is Normal get contacts), skips pairs of two bodies that
 // are not dynamic, and makes the contacts of bodies against a terrain.
-using BEPUphysics.Collidables;
 using BEPUphysics.CollisionRuleManagement;
 using BEPUphysics.BroadPhaseSystems;
 using Jitter2.Collision;
@@ -12,6 +11,13 @@ namespace BEPUphysics
 {
     internal class SpaceBroadPhaseFilter : IBroadPhaseFilter
     {
+        private readonly Space space;
+
+        internal SpaceBroadPhaseFilter(Space space)
+        {
+            this.space = space;
+        }
+
         public bool Filter(IDynamicTreeProxy proxyA, IDynamicTreeProxy proxyB)
         {
             TerrainProxy terrainProxy = proxyA as TerrainProxy;
@@ -25,7 +31,7 @@ namespace BEPUphysics
             {
                 if (shape != null && shape.RigidBody != null && shape.RigidBody.MotionType == MotionType.Dynamic && IsNormal(terrainProxy.Terrain, shape))
                 {
-                    terrainProxy.Terrain.Collide(shape);
+                    terrainProxy.Terrain.Collide(shape, space.TimeStepSettings.TimeStepDuration);
                 }
                 return false;
             }

@@ -100,9 +100,9 @@ namespace BEPUphysics.Collidables
         }
 
         // Registers contacts for the corners of the shape's box that lie under the surface, less
-        // than Thickness deep: the four deepest, so that a box sunk whole is pushed up by its
-        // lowest corners.
-        internal void Collide(RigidBodyShape shape)
+        // than Thickness deep, or that could reach it within the step: the four deepest, so that
+        // a box sunk whole is pushed up by its lowest corners.
+        internal void Collide(RigidBodyShape shape, float stepDuration)
         {
             BoxShape box = shape as BoxShape;
             if (box == null)
@@ -120,9 +120,13 @@ namespace BEPUphysics.Collidables
                     (corner & 1) == 0 ? -half.X : half.X,
                     (corner & 2) == 0 ? -half.Y : half.Y,
                     (corner & 4) == 0 ? -half.Z : half.Z);
-                Vector3 world = Conversions.ToXna(position + JVector.Transform(local, orientation));
+                JVector arm = JVector.Transform(local, orientation);
+                Vector3 world = Conversions.ToXna(position + arm);
+                // Where the corner goes in one step, so that a contact is made before a fast body
+                // passes the surface.
+                Vector3 step = Conversions.ToXna(other.Velocity + JVector.Cross(other.AngularVelocity, arm)) * stepDuration;
                 Vector3 surfacePoint, normal;
-                if (GetContact(world, out surfacePoint, out normal))
+                if (GetContact(world, step, out surfacePoint, out normal))
                 {
                     cornerPoints[count] = world;
                     surfacePoints[count] = surfacePoint;
@@ -153,8 +157,9 @@ namespace BEPUphysics.Collidables
         }
 
         // The surface point and up normal of the triangle under a world point, when the point is
-        // under that triangle's plane by less than Thickness.
-        internal bool GetContact(Vector3 point, out Vector3 surfacePoint, out Vector3 normal)
+        // under that triangle's plane by less than Thickness, or above it by less than the step
+        // takes it toward the plane.
+        internal bool GetContact(Vector3 point, Vector3 step, out Vector3 surfacePoint, out Vector3 normal)
         {
             surfacePoint = point;
             normal = Vector3.Zero;
@@ -169,7 +174,7 @@ namespace BEPUphysics.Collidables
             GetTriangle(i, j, local.X - i + local.Z - j > 1, out a, out b, out c);
             normal = Vector3.Normalize(Vector3.Cross(c - a, b - a));
             float distance = Vector3.Dot(point - a, normal);
-            if (distance >= 0 || distance <= -Thickness)
+            if ((distance >= 0 && distance >= -Vector3.Dot(step, normal)) || distance <= -Thickness)
             {
                 return false;
             }
