@@ -143,10 +143,6 @@ namespace BEPUphysics
         public bool RayCast(Ray ray, float maximumLength, Func<BroadPhaseEntry, bool> filter, out RayCastResult result)
         {
             result = default(RayCastResult);
-            if (World.IsDisposed)
-            {
-                return false;
-            }
             IDynamicTreeProxy proxy;
             JVector normal;
             float lambda;
@@ -256,7 +252,7 @@ namespace BEPUphysics
                     Material mb = MaterialOf(b);
                     data.Friction = (ma.StaticFriction + ma.KineticFriction + mb.StaticFriction + mb.KineticFriction) / 4;
                     data.Restitution = Math.Max(ma.Bounciness, mb.Bounciness);
-                    if ((data.UsageMask & ContactData.MaskContactAll) != 0)
+                    if (data.UsageMask != 0)
                     {
                         touchingNow.Add(a.Id < b.Id ? (a, b) : (b, a));
                     }
