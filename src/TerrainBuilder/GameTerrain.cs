@@ -918,7 +918,7 @@ l1Specular.Add(new Vector3(0, 0, 0));
 
             // One buffer shared by all sections. 101 x 101 vertices give 100 * 100 * 6 = 60000
             // indices.
-            tiBuffers[l] = new IndexBuffer(Game1.graphics.GraphicsDevice, typeof(int), (slx - 1) * (slz - 1) * 6, BufferUsage.None); //the sections are seperate, each shares a buffer                           
+            tiBuffers[l] = new IndexBuffer(Game1.graphics.GraphicsDevice, IndexElementSize.ThirtyTwoBits, (slx - 1) * (slz - 1) * 6, BufferUsage.None); //the sections are seperate, each shares a buffer                           
             int[] indices = SetUpTerrainIndicesLOD0b(slx, slz);
             tiBuffers[l].SetData<int>(indices);
             indices = null;
@@ -970,7 +970,7 @@ l1Specular.Add(new Vector3(0, 0, 0));
             // The size comes from the same formula as the array in SetUpTerrainIndicesLOD1b, and
             // the two must match. With slx = 101: (50-2)^2*6 + ((50-2)*3*12 + 3) + 4*12 + 3 =
             // 13824 + 1731 + 51 = 15606 indices.
-            tiBuffers[l] = new IndexBuffer(Game1.graphics.GraphicsDevice, typeof(int), ((slx / LOD1) - v1) * ((slz / LOD1) - v1) * 6 + (((slx / LOD1) - v2) * v3 * 4 * 3 + 3) + v4 * 4 * 3 + 3, BufferUsage.None); //the sections are seperate, each shares a buffer                           
+            tiBuffers[l] = new IndexBuffer(Game1.graphics.GraphicsDevice, IndexElementSize.ThirtyTwoBits, ((slx / LOD1) - v1) * ((slz / LOD1) - v1) * 6 + (((slx / LOD1) - v2) * v3 * 4 * 3 + 3) + v4 * 4 * 3 + 3, BufferUsage.None); //the sections are seperate, each shares a buffer                           
             int[] indices = SetUpTerrainIndicesLOD1b(slx, slz);
             tiBuffers[l].SetData<int>(indices);
             indices = null;
@@ -1249,7 +1249,7 @@ l1Specular.Add(new Vector3(0, 0, 0));
             slz = (sectionLength3 + 1);
             // Must equal the array length in SetUpTerrainIndicesLOD2b. With slx = 101: 25 - 2 =
             // 23, so 23^2*6 + (23*60 + 96) = 3174 + 1476 = 4650 indices.
-            tiBuffers[l] = new IndexBuffer(Game1.graphics.GraphicsDevice, typeof(int), ((slx / LOD2) - v1) * ((slz / LOD2) - v1) * 6 + (((slx / LOD2) - v2) * v3 + v4), BufferUsage.None); //the sections are seperate, each shares a buffer                           
+            tiBuffers[l] = new IndexBuffer(Game1.graphics.GraphicsDevice, IndexElementSize.ThirtyTwoBits, ((slx / LOD2) - v1) * ((slz / LOD2) - v1) * 6 + (((slx / LOD2) - v2) * v3 + v4), BufferUsage.None); //the sections are seperate, each shares a buffer                           
             int[] indices = SetUpTerrainIndicesLOD2b(slx, slz);
             tiBuffers[l].SetData<int>(indices);
             indices = null;
