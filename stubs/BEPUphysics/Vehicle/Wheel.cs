@@ -86,7 +86,10 @@ namespace BEPUphysics.Vehicle
             Vector3 attachment = position + Vector3.Transform(suspension.localAttachmentPoint, orientation);
 
             RayCastResult result;
-            if (!space.RayCast(new Ray(attachment, direction), suspension.restLength, filter, out result))
+            // A ray that starts inside a body meets it at once with no normal: that is no ground to
+            // roll on.
+            if (!space.RayCast(new Ray(attachment, direction), suspension.restLength, filter, out result) ||
+                result.HitData.Normal.LengthSquared() < 1e-12f)
             {
                 Unsupported(dt);
                 return;
