@@ -1,6 +1,9 @@
 extern alias AvatarPoserGame;
 using System;
+using System.Reflection;
+using AvatarPoser.Menu_Classes;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 using GamePad = AvatarPoserGame::Microsoft.Xna.Framework.Input.GamePad;
@@ -53,6 +56,124 @@ namespace AvatarPoser.Tests
         public void Press(Buttons buttons, PlayerIndex pad = PlayerIndex.One)
         {
             Hold(new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, buttons), 2, pad);
+        }
+
+        /// <summary>The pad the game reads as player one (chosen on the title screen).</summary>
+        public PlayerIndex Pad
+        {
+            get { return Game1.playerIndex[0]; }
+        }
+
+        /// <summary>
+        /// Brings the game from any state (boot, logos, title, menus, a level) to the main menu
+        /// through the game's own flows: skip, Start, B, or pause and "Exit to main menu".
+        /// </summary>
+        public void ToMainMenuFromAnywhere()
+        {
+            for (int tries = 0; tries < 40; tries++)
+            {
+                if (Game1.menuScreen != null && !Game1.menuDone)
+                    return;
+                if (Game1.menuDone)
+                    ExitLevelToMainMenu();
+                else if (Game1.splashScreens != null)
+                {
+                    Press(Buttons.A, PlayerIndex.One);
+                    StepUntil(() => Game1.splashScreens == null, 600);
+                }
+                else if (Game1.titleScreen != null)
+                {
+                    Press(Buttons.Start, PlayerIndex.One);
+                    Step(2);
+                }
+                else if (Game1.levelSelectScreen != null || Game1.controlsScreen != null || Game1.exitScreen != null)
+                {
+                    Press(Buttons.B, Pad);
+                    Step(20);
+                }
+                else
+                    Step(10);
+            }
+            throw new InvalidOperationException("The main menu did not come up.");
+        }
+
+        /// <summary>From a level (loading, intro, riding, paused): pause → "Exit to main menu".</summary>
+        public void ExitLevelToMainMenu()
+        {
+            if (!StepUntil(() => Game1.gameTerrain != null && Game1.gameTerrain.isTerrainLoaded && Game1.player[0] != null, 3000))
+                throw new InvalidOperationException("The level did not load.");
+            if (Game1.introCamera != null)
+                Press(Buttons.A, Pad);
+            if (Game1.ps == null)
+                Press(Buttons.Start, Pad);
+            for (int i = 0; i < 8 && Game1.ps != null && Game1.ps.currentOptionSelection != 3; i++)
+                Press(Buttons.DPadDown, Pad);
+            Press(Buttons.A, Pad);
+            if (!StepUntil(() => Game1.menuScreen != null && !Game1.menuDone, 600))
+                throw new InvalidOperationException("Exit to main menu did not reach the menu.");
+        }
+
+        /// <summary>
+        /// Main menu → Single player → level select → Start, then steps until the terrain and the
+        /// rider are loaded (the intro fly-over is running). A seed other than -1 is stored as
+        /// the level select's seed first (the bought game keeps it; trial uses its own).
+        /// </summary>
+        public void LoadLevel(int seed = -1)
+        {
+            ToMainMenuFromAnywhere();
+            if (seed != -1)
+                Game1.terrainSeed = seed;
+            FieldInfo selection = typeof(MainMenuScreen).GetField("currentSelection", BindingFlags.NonPublic | BindingFlags.Instance);
+            for (int i = 0; i < 60 && Game1.levelSelectScreen == null; i++)
+            {
+                if (Game1.menuScreen != null && (int)selection.GetValue(Game1.menuScreen) != 0)
+                    Press(Buttons.DPadUp, Pad);
+                else
+                    Press(Buttons.A, Pad);
+            }
+            if (!StepUntil(() => Game1.avatars[(int)Pad] != null && Game1.avatars[(int)Pad].isAvatarLoaded, 600))
+                throw new InvalidOperationException("The level select's avatar did not load.");
+            for (int i = 0; i < 60 && !Game1.menuDone; i++)
+            {
+                Press(Buttons.Start, Pad);
+                StepUntil(() => Game1.menuDone, 20);
+            }
+            if (!StepUntil(() => Game1.gameTerrain != null && Game1.gameTerrain.isTerrainLoaded && Game1.player[0] != null, 3000))
+                throw new InvalidOperationException("The level did not load.");
+        }
+
+        /// <summary>From a loaded level: skip the intro, ready (A) and run the countdown until Go.</summary>
+        public void StartLevel()
+        {
+            if (Game1.introCamera != null)
+                Press(Buttons.A, Pad);
+            Press(Buttons.A, Pad);
+            if (!StepUntil(() => Game1.hasStartedLevel[0], 300))
+                throw new InvalidOperationException("The countdown did not start the level.");
+        }
+
+        /// <summary>
+        /// A started level (after Go) with the given seed (-1: any). A level already loaded with
+        /// that seed is reused through pause → "Restart level"; otherwise it is loaded afresh.
+        /// </summary>
+        public void EnterLevel(int seed = -1)
+        {
+            int wanted = Guide.IsTrialMode ? Game1.trialSeed1 : seed;
+            if (Game1.menuDone && Game1.gameTerrain != null && Game1.gameTerrain.isTerrainLoaded && Game1.player[0] != null
+                && Game1.numPlayers == 1 && (wanted == -1 || Game1.gameTerrain.currentSeed == wanted))
+            {
+                if (Game1.introCamera != null)
+                    Press(Buttons.A, Pad);
+                if (Game1.ps == null)
+                    Press(Buttons.Start, Pad);
+                for (int i = 0; i < 8 && Game1.ps != null && Game1.ps.currentOptionSelection != 1; i++)
+                    Press(Buttons.DPadDown, Pad);
+                Press(Buttons.A, Pad);
+                Step(2);
+            }
+            else
+                LoadLevel(seed);
+            StartLevel();
         }
 
         public void Dispose()
