@@ -235,6 +235,7 @@ namespace AvatarPoser.TerrainBuilder
         public GameTerrain(GraphicsDevice graphics, ContentManager content, int XLength, int ZLength, float XSpacing, float ZSpacing, float YScale, int ShapingMode, int Smoothing, int seed)
         {
             currentSeed = seed;
+            gTerrain = new CollisionGroup();
             Content = content;
             terrainFile = "Terrains\\tex700b";
             shapingMode = ShapingMode;
