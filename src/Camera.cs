@@ -1,6 +1,8 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using BEPUphysics;
+using BEPUphysics.BroadPhaseSystems;
 using BEPUphysics.Entities;
 
 namespace AvatarPoser
@@ -32,6 +34,7 @@ namespace AvatarPoser
         public float vDist = 1, oDist = 1;
         public Vector3 v;
         public float timeSinceStart;
+        private Func<BroadPhaseEntry, bool> terrainFilter;
 
         #endregion
 
@@ -68,6 +71,11 @@ namespace AvatarPoser
         {
             isChaseCameraMode = false;
             entityToChase = null;
+        }
+
+        private bool TerrainFilter(BroadPhaseEntry entry)
+        {
+            return entry.CollisionRules.Group == Game1.gameTerrain.gTerrain;
         }
 
         public void Update(float dt, GamePadState gps)
@@ -120,6 +128,21 @@ namespace AvatarPoser
                     Position = Vector3.Lerp(Position, goal, MathHelper.Clamp(8f * dt, 0, 1));
                 }
                 timeSinceStart += dt;
+
+                // Behind a rider going downhill the slope rises, so a camera level with the rider
+                // would sit inside the mountain: it is kept a few units above the snow under it.
+                if (Game1.menuDone && Game1.gameTerrain != null && Game1.gameTerrain.isTerrainLoaded)
+                {
+                    if (terrainFilter == null)
+                    {
+                        terrainFilter = TerrainFilter;
+                    }
+                    RayCastResult ground;
+                    if (Game1.bepu.Space.RayCast(new Ray(Position + Vector3.Up * 10000, Vector3.Down), 20000, terrainFilter, out ground))
+                    {
+                        Position.Y = Math.Max(Position.Y, ground.HitData.Location.Y + 4);
+                    }
+                }
 
                 ViewMatrix = Matrix.CreateLookAt(Position, target, Vector3.Up);
                 WorldMatrix = Matrix.Invert(ViewMatrix);
