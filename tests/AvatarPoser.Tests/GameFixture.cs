@@ -23,6 +23,10 @@ namespace AvatarPoser.Tests
         {
             Game = new Game1();
             Program.PrepareDevice();
+            // One Update per RunOneFrame, however slow the machine: a fixed-step game otherwise
+            // runs extra Updates to catch up with the wall clock, and a frame count would mean a
+            // different game time from run to run.
+            Game.MaxElapsedTime = Game.TargetElapsedTime;
         }
 
         public void Step(int frames = 1)
@@ -114,11 +118,11 @@ namespace AvatarPoser.Tests
         }
 
         /// <summary>
-        /// Main menu → Single player → level select → Start, then steps until the terrain and the
-        /// rider are loaded (the intro fly-over is running). A seed other than -1 is stored as
-        /// the level select's seed first (the bought game keeps it; trial uses its own).
+        /// Main menu → Single player → level select → Start, stepping until the level select has
+        /// handed over to the level build (menuDone). A seed other than -1 is stored as the level
+        /// select's seed first (the bought game keeps it; trial uses its own).
         /// </summary>
-        public void LoadLevel(int seed = -1)
+        public void LaunchLevel(int seed = -1)
         {
             ToMainMenuFromAnywhere();
             if (seed != -1)
@@ -138,41 +142,62 @@ namespace AvatarPoser.Tests
                 Press(Buttons.Start, Pad);
                 StepUntil(() => Game1.menuDone, 20);
             }
-            if (!StepUntil(() => Game1.gameTerrain != null && Game1.gameTerrain.isTerrainLoaded && Game1.player[0] != null, 3000))
+            if (!Game1.menuDone)
+                throw new InvalidOperationException("Start on the level select did not launch the level.");
+        }
+
+        public static bool IsLevelLoaded
+        {
+            get { return Game1.menuDone && Game1.gameTerrain != null && Game1.gameTerrain.isTerrainLoaded && Game1.player[0] != null; }
+        }
+
+        /// <summary>LaunchLevel, then steps until the terrain and the rider are loaded (the intro is running).</summary>
+        public void LoadLevel(int seed = -1)
+        {
+            LaunchLevel(seed);
+            if (!StepUntil(() => IsLevelLoaded, 3000))
                 throw new InvalidOperationException("The level did not load.");
         }
 
-        /// <summary>From a loaded level: skip the intro, ready (A) and run the countdown until Go.</summary>
-        public void StartLevel()
-        {
-            if (Game1.introCamera != null)
-                Press(Buttons.A, Pad);
-            Press(Buttons.A, Pad);
-            if (!StepUntil(() => Game1.hasStartedLevel[0], 300))
-                throw new InvalidOperationException("The countdown did not start the level.");
-        }
-
         /// <summary>
-        /// A started level (after Go) with the given seed (-1: any). A level already loaded with
-        /// that seed is reused through pause → "Restart level"; otherwise it is loaded afresh.
+        /// The rider on the starting spot, not ready (after the intro). A level already loaded
+        /// (with that seed, unless -1) is reused through pause → "Restart level"; otherwise one
+        /// is loaded and its intro skipped.
         /// </summary>
-        public void EnterLevel(int seed = -1)
+        public void ToStartSpot(int seed = -1)
         {
-            int wanted = Guide.IsTrialMode ? Game1.trialSeed1 : seed;
-            if (Game1.menuDone && Game1.gameTerrain != null && Game1.gameTerrain.isTerrainLoaded && Game1.player[0] != null
-                && Game1.numPlayers == 1 && (wanted == -1 || Game1.gameTerrain.currentSeed == wanted))
+            if (IsLevelLoaded && Game1.numPlayers == 1 && (seed == -1 || Game1.gameTerrain.currentSeed == (Guide.IsTrialMode ? Game1.trialSeed1 : seed)))
             {
                 if (Game1.introCamera != null)
                     Press(Buttons.A, Pad);
+                StepUntil(() => !Game1.hasStartedCountdown, 120);
                 if (Game1.ps == null)
                     Press(Buttons.Start, Pad);
                 for (int i = 0; i < 8 && Game1.ps != null && Game1.ps.currentOptionSelection != 1; i++)
                     Press(Buttons.DPadDown, Pad);
                 Press(Buttons.A, Pad);
-                Step(2);
             }
             else
+            {
                 LoadLevel(seed);
+                Press(Buttons.A, Pad);
+            }
+            if (Game1.introCamera != null || Game1.isPaused || Game1.hasStartedLevel[0] || Game1.isReadyToStart[0])
+                throw new InvalidOperationException("The rider is not on the starting spot.");
+        }
+
+        /// <summary>From the starting spot: ready (A) and run the countdown until Go.</summary>
+        public void StartLevel()
+        {
+            Press(Buttons.A, Pad);
+            if (!StepUntil(() => Game1.hasStartedLevel[0], 300))
+                throw new InvalidOperationException("The countdown did not start the level.");
+        }
+
+        /// <summary>A started level (after Go), with the given seed (-1: whichever is loaded).</summary>
+        public void EnterLevel(int seed = -1)
+        {
+            ToStartSpot(seed);
             StartLevel();
         }
 
