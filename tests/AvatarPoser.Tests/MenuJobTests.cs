@@ -4,17 +4,24 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
+using Xunit.Abstractions;
 
 namespace AvatarPoser.Tests
 {
+    /// <summary>
+    /// Every job test drives the one shared game, so they are one class, split by file (menus,
+    /// level, level end), whose boot test runs first (BootFirstOrderer).
+    /// </summary>
     [Collection("Game")]
-    public class MenuJobTests
+    public partial class JobTests
     {
         readonly GameFixture f;
+        readonly ITestOutputHelper o;
 
-        public MenuJobTests(GameFixture fixture)
+        public JobTests(GameFixture fixture, ITestOutputHelper output)
         {
             f = fixture;
+            o = output;
         }
 
         // Jobs 1 and 2: the logos run after boot, A skips them to the title, and Start on a pad
