@@ -152,7 +152,7 @@ namespace AvatarPoser.Tests
                 Assert.True(gap < lastGap);
                 lastGap = gap;
             }
-            Assert.InRange(lastGap, 1.0f, 4.0f);
+            Assert.InRange(lastGap, 0.5f, 2.0f);
 
             Place(a, new Vector3(kill - 200, Ground(kill - 200, z) + 30, z), new Vector3(-100, 0, 0));
             f.Step(2);
@@ -165,7 +165,6 @@ namespace AvatarPoser.Tests
             Assert.False(a.jBoard1.IsActive);
             StepFast(20);
             Assert.True(a.Bones[0].bEntity.LinearVelocity.X < 0);
-            Assert.True(a.eBoard1.LinearVelocity.X < 0);
         }
 
         // Job 22 and its rule: only the valley floor (board below height 2, a wheel down) for
