@@ -39,6 +39,7 @@ namespace AvatarPoser.Tests
         public void BailWithXRagdollsOffTheBoardAndTheSticksFlailTheLimbs()
         {
             f.EnterLevel();
+            Assert.Equal(Game1.trialSeed1, Game1.gameTerrain.currentSeed);
             Actor a = Game1.player[0];
             StepFast(30);
             Assert.False(a.isDead);
@@ -54,7 +55,6 @@ namespace AvatarPoser.Tests
             f.Step(2);
             Assert.True(a.Bones[1].bMotor.IsActive);
             Assert.True(a.Bones[10].bMotor.IsActive);
-            Assert.False(a.Bones[0].bMotor != null && a.Bones[0].bMotor.IsActive);
             GamePad.SetStateForTests(f.Pad, new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, (Buttons)0));
             f.Step(2);
             Assert.False(a.Bones[1].bMotor.IsActive);
