@@ -38,7 +38,7 @@ namespace AvatarPoser.Tests
         [Fact]
         public void BailWithXRagdollsOffTheBoardAndTheSticksFlailTheLimbs()
         {
-            f.EnterLevel();
+            Enter(Game1.trialSeed1);
             Assert.Equal(Game1.trialSeed1, Game1.gameTerrain.currentSeed);
             Actor a = Game1.player[0];
             StepFast(30);
@@ -63,7 +63,8 @@ namespace AvatarPoser.Tests
             StepFast(300);
             Assert.True(a.Bones[0].bEntity.LinearVelocity.Length() < 5);
             Assert.True(Vector3.Distance(a.Bones[0].bEntity.Position, a.eBoard1.Position) > 4);
-            f.Step(20);
+            StepFast(20);
+            f.Step(1);
             Assert.True(a.hintFade > 0.5f);
             Assert.True(a.isDead);
         }
@@ -73,7 +74,7 @@ namespace AvatarPoser.Tests
         [Fact]
         public void RunningIntoATreeCrashesTheRider()
         {
-            f.EnterLevel();
+            Enter(Game1.trialSeed1);
             Actor a = Game1.player[0];
             Vector3 tree = Game1.gameTerrain.vTrees[0];
             float half = Game1.gameTerrain.sTrees[0] / 6;
@@ -94,7 +95,7 @@ namespace AvatarPoser.Tests
         [Fact]
         public void HardLandingCrashesTheRiderAndASoftOneDoesNot()
         {
-            f.EnterLevel();
+            Enter(Game1.trialSeed1);
             Actor a = Game1.player[0];
             Place(a, new Vector3(-9000, Ground(-9000, -9000) + 10, -9000), new Vector3(0, -30, 0));
             StepFast(40);
@@ -119,7 +120,7 @@ namespace AvatarPoser.Tests
         [Fact]
         public void OutOfBoundsWarnsWithTheGapNearTheEdgeAndKillsPastTheLastCell()
         {
-            f.EnterLevel();
+            Enter(Game1.trialSeed1);
             Actor a = Game1.player[0];
             float kill = Game1.gameTerrain.xLength * Game1.gameTerrain.xSpacing / 2 - Game1.gameTerrain.xSpacing;
             float zone = Game1.gameTerrain.xLength * Game1.gameTerrain.xSpacing / 2 - Game1.gameTerrain.xSpacing * 20;
@@ -173,7 +174,7 @@ namespace AvatarPoser.Tests
         [Fact]
         public void StayingOnTheValleyFloorForASecondFinishesTheLevel()
         {
-            f.EnterLevel();
+            Enter(Game1.trialSeed1);
             Actor a = Game1.player[0];
             StepFast(60);
             Assert.True(a.eBoard1.Position.Y > 2);
@@ -202,7 +203,7 @@ namespace AvatarPoser.Tests
         [Fact]
         public void YRestartsAfterACrashOrAFinishAndHoldingYRestartsWhileRiding()
         {
-            f.EnterLevel();
+            Enter(Game1.trialSeed1);
             Actor a = Game1.player[0];
             Vector3 start = a.Bones[0].startingPosition;
             Vector3 boardStart = a.eBoard1SP;
@@ -214,13 +215,13 @@ namespace AvatarPoser.Tests
             f.Press(Buttons.Y, f.Pad);
             AssertBackAtStart(a, start, boardStart);
 
-            f.StartLevel();
+            Start();
             Place(a, new Vector3(-9000, Ground(-9000, -9000) + 3, -9000), Vector3.Zero);
             Assert.True(StepFastUntil(() => a.isFinished, 150));
             f.Press(Buttons.Y, f.Pad);
             AssertBackAtStart(a, start, boardStart);
 
-            f.StartLevel();
+            Start();
             f.Press(Buttons.Y, f.Pad);
             Assert.True(Game1.hasStartedLevel[0]);
             GamePad.SetStateForTests(f.Pad, new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, Buttons.Y));
@@ -240,7 +241,7 @@ namespace AvatarPoser.Tests
         [Fact]
         public void PauseMenuResumesRestartsShowsControlsAndExits()
         {
-            f.EnterLevel();
+            Enter(Game1.trialSeed1);
             Actor a = Game1.player[0];
             Vector3 start = a.Bones[0].startingPosition;
             StepFast(30);
@@ -250,7 +251,7 @@ namespace AvatarPoser.Tests
             Assert.NotNull(Game1.ps);
             Assert.Equal(0, Game1.ps.currentOptionSelection);
             Vector3 held = a.Bones[0].bEntity.Position;
-            f.Step(10);
+            StepFast(10);
             Assert.Equal(held, a.Bones[0].bEntity.Position);
             f.Press(Buttons.B, f.Pad);
             Assert.False(Game1.isPaused);
@@ -290,7 +291,7 @@ namespace AvatarPoser.Tests
             try
             {
                 Guide.MarkBoughtForTests(true);
-                f.EnterLevel(BoughtSeed);
+                Enter(BoughtSeed);
                 Assert.Equal(BoughtSeed, Game1.gameTerrain.currentSeed);
                 Actor a = Game1.player[0];
                 Place(a, new Vector3(-9000, Ground(-9000, -9000) + 3, -9000), Vector3.Zero);
@@ -299,7 +300,7 @@ namespace AvatarPoser.Tests
                 AssertAtMainMenu();
                 Assert.Equal(BoughtSeed, Game1.terrainSeed);
 
-                f.EnterLevel(BoughtSeed);
+                Enter(BoughtSeed);
                 Assert.Equal(BoughtSeed, Game1.gameTerrain.currentSeed);
                 f.Press(Buttons.X, f.Pad);
                 Assert.True(Game1.player[0].isDead);
@@ -338,7 +339,8 @@ namespace AvatarPoser.Tests
 
                 // A lone Y changes nothing; held by one and pressed by the other, it passes.
                 GamePad.SetStateForTests(Game1.playerIndex[0], new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, Buttons.Y));
-                f.Step(10);
+                StepFast(10);
+                f.Step(1);
                 Assert.Equal(0, Game1.downYPlayer);
                 Assert.True(a.yFade > 0.5f);
                 Assert.Equal(1, Game1.winner);
@@ -434,7 +436,8 @@ namespace AvatarPoser.Tests
 
         /// <summary>
         /// A started two-player level with BoughtSeed: main menu → Multiplayer → a second pad
-        /// joins and readies → Start; both skip the intro and ready. Reuses a loaded one.
+        /// joins and readies → Start; both skip the intro and ready. A loaded one is reused
+        /// through pause → "Restart level".
         /// </summary>
         void EnterTwoPlayerLevel()
         {
@@ -461,17 +464,35 @@ namespace AvatarPoser.Tests
             }
             else
             {
-                Game1.doRestart = true;
-                f.Step(2);
+                // Pause → "Restart level" resets both riders.
+                if (Game1.ps == null)
+                    f.Press(Buttons.Start, f.Pad);
+                f.Press(Buttons.DPadDown, f.Pad);
+                Assert.Equal(1, Game1.ps.currentOptionSelection);
+                f.Press(Buttons.A, f.Pad);
             }
             if (Game1.introCamera != null)
                 f.Press(Buttons.A, f.Pad);
             f.Press(Buttons.A, f.Pad);
             f.Press(Buttons.A, Game1.playerIndex[1]);
-            Assert.True(f.StepUntil(() => Game1.hasStartedLevel[0] && Game1.hasStartedLevel[1], 300));
+            Assert.True(StepFastUntil(() => Game1.hasStartedLevel[0] && Game1.hasStartedLevel[1], 300));
         }
 
-        /// <summary>Steps Update only (no Draw), for waits on the physics.</summary>
+        /// <summary>A started level with the seed: the starting spot, A, and the countdown to Go.</summary>
+        void Enter(int seed)
+        {
+            f.ToStartSpot(seed);
+            Start();
+        }
+
+        /// <summary>From the starting spot: A (ready), and the countdown to Go.</summary>
+        void Start()
+        {
+            f.Press(Buttons.A, f.Pad);
+            Assert.True(StepFastUntil(() => Game1.hasStartedLevel[0], 300));
+        }
+
+        /// <summary>Steps Update only (no Draw), for waits on the physics and the countdown.</summary>
         void StepFast(int frames)
         {
             for (int i = 0; i < frames; i++)
