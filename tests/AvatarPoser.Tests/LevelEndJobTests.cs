@@ -452,13 +452,13 @@ namespace AvatarPoser.Tests
                 Assert.Equal(2, Game1.numPlayers);
                 PlayerIndex pad2 = f.Pad == PlayerIndex.One ? PlayerIndex.Two : PlayerIndex.One;
                 f.Press(Buttons.A, pad2);
-                Assert.True(f.StepUntil(() => Game1.player[1] != null, 600));
+                Assert.True(StepFastUntil(() => Game1.player[1] != null, 600));
                 f.Press(Buttons.A, pad2);
-                Assert.True(f.StepUntil(() => Game1.avatars[(int)f.Pad] != null && Game1.avatars[(int)f.Pad].isAvatarLoaded, 600));
+                Assert.True(StepFastUntil(() => Game1.avatars[(int)f.Pad] != null && Game1.avatars[(int)f.Pad].isAvatarLoaded, 600));
                 for (int i = 0; i < 30 && !Game1.menuDone; i++)
                 {
                     f.Press(Buttons.Start, f.Pad);
-                    f.StepUntil(() => Game1.menuDone, 20);
+                    StepFastUntil(() => Game1.menuDone, 600);
                 }
                 Assert.True(f.StepUntil(() => Game1.gameTerrain != null && Game1.gameTerrain.isTerrainLoaded && Game1.player[1] != null, 3000));
             }
