@@ -20,17 +20,9 @@ namespace AvatarPoser.Tests
     /// Places that take long to reach by riding (the valley floor, the edge, a tree) are reached
     /// by moving the rider's bones and board together, as ResetPlayer moves them.
     /// </summary>
-    [Collection("Game")]
-    public class LevelEndJobTests
+    public partial class JobTests
     {
         const int BoughtSeed = 123456789;
-
-        readonly GameFixture f;
-
-        public LevelEndJobTests(GameFixture fixture)
-        {
-            f = fixture;
-        }
 
         // Job 20: X while riding bails: the rider goes limp off the board (the board welds
         // let go), the same press does not leave the level, the sticks flail the limbs and
@@ -444,7 +436,7 @@ namespace AvatarPoser.Tests
             if (!(Game1.menuDone && Game1.numPlayers == 2 && Game1.player[1] != null && Game1.gameTerrain != null
                 && Game1.gameTerrain.isTerrainLoaded && Game1.gameTerrain.currentSeed == BoughtSeed))
             {
-                f.ToMainMenuFromAnywhere();
+                f.ToMainMenu();
                 Game1.terrainSeed = BoughtSeed;
                 f.Press(Buttons.DPadDown, f.Pad);
                 f.Press(Buttons.A, f.Pad);

@@ -133,7 +133,7 @@ namespace AvatarPoser.Tests
         [Fact]
         public void StartSpotMovesWithTheLeftStickTurnsWithTheRightAndAReadies()
         {
-            f.ToStartSpot();
+            f.ToStartSpot(Game1.trialSeed1);
             Vector3 spot = Rider.startingPosition;
             Vector3 board = Rider.eBoard1.Position;
             f.Hold(Stick(0, 1), 60, f.Pad);
@@ -159,7 +159,7 @@ namespace AvatarPoser.Tests
         [Fact]
         public void CountdownHoldsTheRiderThenGoReleasesItDownhill()
         {
-            f.ToStartSpot();
+            f.ToStartSpot(Game1.trialSeed1);
             f.Press(Buttons.A, f.Pad);
             Assert.True(Game1.hasStartedCountdown);
             Vector3 held = RiderPosition;
@@ -181,7 +181,7 @@ namespace AvatarPoser.Tests
         [Fact]
         public void RiderSlidesDownhillFollowedByTheCameraAndTheStickSteers()
         {
-            f.EnterLevel();
+            f.EnterLevel(Game1.trialSeed1);
             Vector3 start = RiderPosition;
             int spray = NextParticle(Game1.TrailParticles[0]);
             f.Step(60);
@@ -222,7 +222,7 @@ namespace AvatarPoser.Tests
         [Fact]
         public void BoosterSpeedsTheBoardUpWithFireAndStopsOnRelease()
         {
-            f.EnterLevel();
+            f.EnterLevel(Game1.trialSeed1);
             f.Step(30);
             float speed = Rider.eBoard1.LinearVelocity.Length();
             f.Step(30);
@@ -252,7 +252,7 @@ namespace AvatarPoser.Tests
         [Fact]
         public void TriggerTapsSpinTheBoardOneWayOrTheOther()
         {
-            f.EnterLevel();
+            f.EnterLevel(Game1.trialSeed1);
             f.Step(30);
             float left = SpinFor(Buttons.LeftTrigger);
             f.Step(20);
