@@ -436,8 +436,10 @@ namespace AvatarPoser.Tests
             if (!(Game1.menuDone && Game1.numPlayers == 2 && Game1.player[1] != null && Game1.gameTerrain != null
                 && Game1.gameTerrain.isTerrainLoaded && Game1.gameTerrain.currentSeed == BoughtSeed))
             {
+                // ToMainMenu leaves "Quit game" (3) selected; down wraps to 0, then 1 (Multiplayer).
                 f.ToMainMenu();
                 Game1.terrainSeed = BoughtSeed;
+                f.Press(Buttons.DPadDown, f.Pad);
                 f.Press(Buttons.DPadDown, f.Pad);
                 f.Press(Buttons.A, f.Pad);
                 Assert.NotNull(Game1.levelSelectScreen);
