@@ -30,7 +30,7 @@ namespace AvatarPoser.Tests
         [Fact]
         public void BailWithXRagdollsOffTheBoardAndTheSticksFlailTheLimbs()
         {
-            Enter(Game1.trialSeed1);
+            f.EnterLevel(Game1.trialSeed1);
             Assert.Equal(Game1.trialSeed1, Game1.gameTerrain.currentSeed);
             Actor a = Game1.player[0];
             StepFast(30);
@@ -66,7 +66,7 @@ namespace AvatarPoser.Tests
         [Fact]
         public void RunningIntoATreeCrashesTheRider()
         {
-            Enter(Game1.trialSeed1);
+            f.EnterLevel(Game1.trialSeed1);
             Actor a = Game1.player[0];
             Vector3 tree = Game1.gameTerrain.vTrees[0];
             float half = Game1.gameTerrain.sTrees[0] / 6;
@@ -87,7 +87,7 @@ namespace AvatarPoser.Tests
         [Fact]
         public void HardLandingCrashesTheRiderAndASoftOneDoesNot()
         {
-            Enter(Game1.trialSeed1);
+            f.EnterLevel(Game1.trialSeed1);
             Actor a = Game1.player[0];
             Place(a, new Vector3(-9000, Ground(-9000, -9000) + 10, -9000), new Vector3(0, -30, 0));
             StepFast(40);
@@ -112,7 +112,7 @@ namespace AvatarPoser.Tests
         [Fact]
         public void OutOfBoundsWarnsWithTheGapNearTheEdgeAndKillsPastTheLastCell()
         {
-            Enter(Game1.trialSeed1);
+            f.EnterLevel(Game1.trialSeed1);
             Actor a = Game1.player[0];
             float kill = Game1.gameTerrain.xLength * Game1.gameTerrain.xSpacing / 2 - Game1.gameTerrain.xSpacing;
             float zone = Game1.gameTerrain.xLength * Game1.gameTerrain.xSpacing / 2 - Game1.gameTerrain.xSpacing * 20;
@@ -166,7 +166,7 @@ namespace AvatarPoser.Tests
         [Fact]
         public void StayingOnTheValleyFloorForASecondFinishesTheLevel()
         {
-            Enter(Game1.trialSeed1);
+            f.EnterLevel(Game1.trialSeed1);
             Actor a = Game1.player[0];
             StepFast(60);
             Assert.True(a.eBoard1.Position.Y > 2);
@@ -195,7 +195,7 @@ namespace AvatarPoser.Tests
         [Fact]
         public void YRestartsAfterACrashOrAFinishAndHoldingYRestartsWhileRiding()
         {
-            Enter(Game1.trialSeed1);
+            f.EnterLevel(Game1.trialSeed1);
             Actor a = Game1.player[0];
             Vector3 start = a.Bones[0].startingPosition;
             Vector3 boardStart = a.eBoard1SP;
@@ -207,13 +207,13 @@ namespace AvatarPoser.Tests
             f.Press(Buttons.Y, f.Pad);
             AssertBackAtStart(a, start, boardStart);
 
-            Start();
+            f.StartLevel();
             Place(a, new Vector3(-9000, Ground(-9000, -9000) + 3, -9000), Vector3.Zero);
             Assert.True(StepFastUntil(() => a.isFinished, 150));
             f.Press(Buttons.Y, f.Pad);
             AssertBackAtStart(a, start, boardStart);
 
-            Start();
+            f.StartLevel();
             f.Press(Buttons.Y, f.Pad);
             Assert.True(Game1.hasStartedLevel[0]);
             GamePad.SetStateForTests(f.Pad, new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, Buttons.Y));
@@ -233,7 +233,7 @@ namespace AvatarPoser.Tests
         [Fact]
         public void PauseMenuResumesRestartsShowsControlsAndExits()
         {
-            Enter(Game1.trialSeed1);
+            f.EnterLevel(Game1.trialSeed1);
             Actor a = Game1.player[0];
             Vector3 start = a.Bones[0].startingPosition;
             StepFast(30);
@@ -283,7 +283,7 @@ namespace AvatarPoser.Tests
             try
             {
                 Guide.MarkBoughtForTests(true);
-                Enter(BoughtSeed);
+                f.EnterLevel(BoughtSeed);
                 Assert.Equal(BoughtSeed, Game1.gameTerrain.currentSeed);
                 Actor a = Game1.player[0];
                 Place(a, new Vector3(-9000, Ground(-9000, -9000) + 3, -9000), Vector3.Zero);
@@ -292,7 +292,7 @@ namespace AvatarPoser.Tests
                 AssertAtMainMenu();
                 Assert.Equal(BoughtSeed, Game1.terrainSeed);
 
-                Enter(BoughtSeed);
+                f.EnterLevel(BoughtSeed);
                 Assert.Equal(BoughtSeed, Game1.gameTerrain.currentSeed);
                 f.Press(Buttons.X, f.Pad);
                 Assert.True(Game1.player[0].isDead);
@@ -470,20 +470,6 @@ namespace AvatarPoser.Tests
             f.Press(Buttons.A, f.Pad);
             f.Press(Buttons.A, Game1.playerIndex[1]);
             Assert.True(StepFastUntil(() => Game1.hasStartedLevel[0] && Game1.hasStartedLevel[1], 300));
-        }
-
-        /// <summary>A started level with the seed: the starting spot, A, and the countdown to Go.</summary>
-        void Enter(int seed)
-        {
-            f.ToStartSpot(seed);
-            Start();
-        }
-
-        /// <summary>From the starting spot: A (ready), and the countdown to Go.</summary>
-        void Start()
-        {
-            f.Press(Buttons.A, f.Pad);
-            Assert.True(StepFastUntil(() => Game1.hasStartedLevel[0], 300));
         }
 
         /// <summary>Steps Update only (no Draw), for waits on the physics and the countdown.</summary>
