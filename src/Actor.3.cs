@@ -98,25 +98,25 @@ namespace AvatarPoser
 
                         if (Bones[0].isSliding)
                         {
-                            longest = Bones[0].bEntity.LinearVelocity.Length();
+                            longest += Bones[0].bEntity.LinearVelocity.Length();
 
                             longestNumber++;
                         }
                         if (Bones[1].isSliding)
                         {
-                            longest = Bones[1].bEntity.LinearVelocity.Length();
+                            longest += Bones[1].bEntity.LinearVelocity.Length();
 
                             longestNumber++;
                         }
                         if (Bones[2].isSliding)
                         {
-                            longest = Bones[2].bEntity.LinearVelocity.Length();
+                            longest += Bones[2].bEntity.LinearVelocity.Length();
 
                             longestNumber++;
                         }
                         if (Bones[4].isSliding)
                         {
-                            longest = Bones[4].bEntity.LinearVelocity.Length();
+                            longest += Bones[4].bEntity.LinearVelocity.Length();
 
                             longestNumber++;
                         }
@@ -831,6 +831,9 @@ namespace AvatarPoser
                         // The multiplier decays 10% per frame, 100 → 90 → 81, while the timer
                         // counts down by dt.
                         trBoostMult = MathHelper.Lerp(trBoostMult, 0.0f, 0.1f);
+                        // The timer before this frame's step, so the reset branch below sees a
+                        // positive last value once the timer runs out.
+                        trLastBoostTime = trBoostTime;
                         trBoostTime -= dt;
                     }
                     else if (trBoostTime <= 0 && trLastBoostTime > 0)
@@ -840,9 +843,6 @@ namespace AvatarPoser
                         trBoostTime = 0;
                         trLastBoostTime = 0;
                     }
-                    // This mirrors the timer each frame, so the reset branch above sees a positive
-                    // last value only once.
-                    trLastBoostTime = trBoostTime;
                     if (trBoostDirection == 0)
                     {
                         utSpring.turnRate = MathHelper.Clamp(MathHelper.Lerp(utSpring.turnRate, -xpl * 2.0f, 0.9f), turnRateMin, turnRateMax);

@@ -204,10 +204,8 @@ namespace AvatarPoser
                 //For 2 players
                 if (Game1.numPlayers == 2 && Game1.player[playerNumber2] != null)
                 {
-                    // The null check indexes avatars by playerNumber2 while the loaded check and
-                    // Draw index by the other player's playerIndex, so both indices must refer to
-                    // valid entries.
-                    if (Game1.avatars[playerNumber2] != null && Game1.avatars[(int)Game1.player[playerNumber2].playerIndex].isAvatarLoaded)
+                    // The other player's avatar is found by that player's controller index.
+                    if (Game1.avatars[(int)Game1.player[playerNumber2].playerIndex] != null && Game1.avatars[(int)Game1.player[playerNumber2].playerIndex].isAvatarLoaded)
                     {
                         Matrix world = Matrix.CreateScale(5) * Matrix.CreateTranslation(0, -Game1.player[playerNumber2].h / 2f * 2.15f * 2.5f, 0) * Matrix.CreateFromQuaternion(Game1.player[playerNumber2].Bones[0].bEntity.Orientation) * Matrix.CreateTranslation(Game1.player[playerNumber2].Bones[0].bEntity.Position);
 

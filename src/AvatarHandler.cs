@@ -117,7 +117,8 @@ namespace AvatarPoser
         public void LoadRandomAvatar()
         {
             // A sign-in has just started a gamer avatar load. This call skips the random load and
-            // clears the flags, so only this one call is swallowed.
+            // clears the sign-in flag, so only this one call is swallowed. A sign-out flag stays
+            // set for the load's callback, which then drops the gamer's avatar.
             if (justSignedIn == false)
             {
                 isAvatarLoading = true;
@@ -156,7 +157,6 @@ namespace AvatarPoser
             else
             {
                 justSignedIn = false;
-                justSignedOut = false;
             }
         }
 
@@ -226,7 +226,8 @@ namespace AvatarPoser
                     playerName = pGamer.Gamertag;
                     hasPicture = true;
                     // The picture is read synchronously here, not in the callback.
-                    texPicture = Texture2D.FromStream(Game1.graphics.GraphicsDevice, pGamer.GetProfile().GetGamerPicture());
+                    using (System.IO.Stream picture = pGamer.GetProfile().GetGamerPicture())
+                        texPicture = Texture2D.FromStream(Game1.graphics.GraphicsDevice, picture);
                 }
             }
             else

@@ -649,10 +649,11 @@ namespace AvatarPoser
 									string s = sec.ToString("0.0")[0].ToString();
 									string ms = sec.ToString("0.0")[2].ToString();
 
-									// These 1x1 textures are drawn only if the formatted character
-									// is not a digit. Otherwise the switches below replace them.
-									Texture2D texSeconds = new Texture2D(graphics.GraphicsDevice, 1, 1);
-									Texture2D texMilliseconds = new Texture2D(graphics.GraphicsDevice, 1, 1);
+									// A formatted character that is not a digit (the minus sign of a
+									// hold just past 2 seconds) shows as 0. The switches below pick
+									// the digit otherwise.
+									Texture2D texSeconds = tex0;
+									Texture2D texMilliseconds = tex0;
 
 									switch (s)
 									{

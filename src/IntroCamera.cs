@@ -64,10 +64,10 @@ namespace AvatarPoser
             // no points the list stays empty, and reading points[0] below throws.
             if (PathPoints.Count == 2)
             {
-                // Each span adds Segments samples at t = i/Segments for i from 0 to Segments-1.
-                // The end point of a span is therefore never sampled, and the next span supplies
-                // it.
-                for (int i = 0; i < Segments; i++)
+                // Each span adds Segments samples at t = i/Segments for i from 0 to Segments-1,
+                // and the next span supplies its end point. The last span of a two- or
+                // three-point path also samples t = 1, so the camera ends on the last point.
+                for (int i = 0; i <= Segments; i++)
                 {
                     nVec = Vector3.CatmullRom(
                         PathPoints[0],
@@ -86,6 +86,16 @@ namespace AvatarPoser
                         PathPoints[0],
                         PathPoints[0],
                         PathPoints[1],
+                        PathPoints[2], (float)i / Segments);
+
+                    points.Add(nVec);
+                }
+                for (int i = 0; i <= Segments; i++)
+                {
+                    nVec = Vector3.CatmullRom(
+                        PathPoints[0],
+                        PathPoints[1],
+                        PathPoints[2],
                         PathPoints[2], (float)i / Segments);
 
                     points.Add(nVec);

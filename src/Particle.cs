@@ -36,9 +36,9 @@ namespace AvatarPoser
 
         public void Update(float dt)
         {
-            // Velocity is scaled by 0.9 and by dt on each call, then by dt again for position. At
-            // dt 0.5, velocity 10 becomes 4.5 and the particle moves 2.25.
-            Velocity = (Velocity * 0.9f) * dt;
+            // Velocity loses VelocityDecay of itself per second, then moves the particle by
+            // velocity * dt.
+            Velocity -= Velocity * (VelocityDecay * dt);
             Position += Velocity * dt;
             // Size stays between MinSize and StartSize; alpha and life stop at zero.
             Size = MathHelper.Clamp(Size - (SizeDecay * dt), MinSize, StartSize);

@@ -317,6 +317,8 @@ namespace AvatarPoser.BEPUSystems {
       ConfigurationHelper.ApplyDefaultSettings(Space);
       Space.Dispose();
       Space = null;
+      LineDrawer.Dispose();
+      UIDrawer.Dispose();
       Game1.bepu = null;
     }
 

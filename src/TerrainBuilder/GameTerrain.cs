@@ -749,15 +749,15 @@ l1Specular.Add(new Vector3(0, 0, 0));
             {
                 for (int i = 0; i < xLength; i++)
                 {
-                    // The test compares height * terrainScaleY but stores the unscaled height.
-                    // After shaping, no cell is below 25, so terrainMinY stays 0.
+                    // Both bounds hold scaled heights. After shaping, no cell is below 25, so
+                    // terrainMinY stays 0.
                     if (heightData[i, j] * terrainScaleY < terrainMinY)
                     {
-                        terrainMinY = heightData[i, j];
+                        terrainMinY = heightData[i, j] * terrainScaleY;
                     }
                     if (heightData[i, j] * terrainScaleY > terrainMaxY)
                     {
-                        terrainMaxY = heightData[i, j];
+                        terrainMaxY = heightData[i, j] * terrainScaleY;
                     }
                 }
             }
@@ -1262,11 +1262,11 @@ l1Specular.Add(new Vector3(0, 0, 0));
 
             sectionVCount = new int[3];
             // Every section buffer has the same count, so section (0,0) stands for all of them.
-            // LOD1 and LOD2 report half and a quarter of that count as the vertex range passed to
-            // the draw call.
+            // The LOD1 and LOD2 indices span the whole section too, so every LOD passes the full
+            // count as the vertex range of the draw call.
             sectionVCount[0] = tVertexBuffers[0, 0].VertexCount;
-            sectionVCount[1] = tVertexBuffers[0, 0].VertexCount / 2;
-            sectionVCount[2] = tVertexBuffers[0, 0].VertexCount / 4;
+            sectionVCount[1] = tVertexBuffers[0, 0].VertexCount;
+            sectionVCount[2] = tVertexBuffers[0, 0].VertexCount;
             sectionTCount = new int[3];
             // Triangle counts come from each index buffer's length / 3, so they always match what
             // was written.
@@ -1973,6 +1973,7 @@ l1Specular.Add(new Vector3(0, 0, 0));
                 treeTransforms[i] *= Matrix.CreateRotationY(MathHelper.ToRadians(45));//spin model in the draw call
             }
             //pass instance transform data, the same data is used for branches and trunks
+            if (instanceVertexBuffer != null) instanceVertexBuffer.Dispose();
             instanceVertexBuffer = new DynamicVertexBuffer(Game1.graphics.GraphicsDevice, instanceVertexDeclaration, treeTransforms.Length, BufferUsage.WriteOnly);
             instanceVertexBuffer.SetData(treeTransforms, 0, treeTransforms.Length, SetDataOptions.Discard);
             vbTreeBranch = new VertexBufferBinding[] { new VertexBufferBinding(Game1.mPine.Meshes[0].MeshParts[0].VertexBuffer, Game1.mPine.Meshes[0].MeshParts[0].VertexOffset, 0), new VertexBufferBinding(instanceVertexBuffer, 0, 1) };
@@ -2010,6 +2011,7 @@ l1Specular.Add(new Vector3(0, 0, 0));
                 treeTransforms[i] *= Matrix.CreateRotationY(MathHelper.ToRadians(45));//spin model in the draw call
             }
             //pass instance transform data, the same data is used for branches and trunks
+            if (instanceVertexBuffer != null) instanceVertexBuffer.Dispose();
             instanceVertexBuffer = new DynamicVertexBuffer(Game1.graphics.GraphicsDevice, instanceVertexDeclaration, treeTransforms.Length, BufferUsage.WriteOnly);
             instanceVertexBuffer.SetData(treeTransforms, 0, treeTransforms.Length, SetDataOptions.Discard);
             vbTreeBranch = new VertexBufferBinding[] { new VertexBufferBinding(Game1.mPine.Meshes[0].MeshParts[0].VertexBuffer, Game1.mPine.Meshes[0].MeshParts[0].VertexOffset, 0), new VertexBufferBinding(instanceVertexBuffer, 0, 1) };
@@ -2120,6 +2122,7 @@ l1Specular.Add(new Vector3(0, 0, 0));
             // tVertexBuffers.
             for (int j = 0; j < subdivisions1; j++) { for (int i = 0; i < subdivisions1; i++) { tVertexBuffers[i, j].Dispose(); } }
             tiBuffers[0].Dispose(); tiBuffers[1].Dispose(); tiBuffers[2].Dispose();
+            if (instanceVertexBuffer != null) instanceVertexBuffer.Dispose();
             terrainVertexDeclaration.Dispose(); terrainVertexDeclaration = null;
             gTerrain = null;
             gFinish = null;

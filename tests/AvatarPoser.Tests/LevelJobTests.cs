@@ -100,6 +100,9 @@ namespace AvatarPoser.Tests
             // The rider stands on the snow near the summit.
             Assert.InRange(RiderPosition.Y - Ground(RiderPosition), 0, 20);
             Assert.True(Ground(RiderPosition) > Ground(Vector3.Zero) + 1000);
+            // The head turns about the top of the neck.
+            Bone neck = Rider.Bones[3], head = Rider.Bones[4];
+            Assert.Equal(neck.bPosition.Y + neck.bScale.Y / 2, head.bJointPosition.Y, 2);
         }
 
         // Job 14: the intro camera flies in toward the rider; A cuts to the chase camera behind
@@ -260,6 +263,10 @@ namespace AvatarPoser.Tests
             o.WriteLine($"LT {left} RT {right}");
             Assert.True(left > 60);
             Assert.True(right < -60);
+
+            // Once the right trigger's second has run out, the trick ends and the stick steers.
+            f.Step(50);
+            Assert.Equal(0.0f, Get<float>(Rider, "trBoostDirection"));
         }
 
         // Taps the trigger: how far the board turns in the next 20 frames (counterclockwise seen
