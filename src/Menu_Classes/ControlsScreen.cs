@@ -148,10 +148,13 @@ namespace AvatarPoser.Menu_Classes
 
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
             spriteBatch.Draw(Game1.texMenuBG, Game1.vScreen / 2, null, Color.White * bgAlpha, 0, Game1.texMenuBGO, 1, SpriteEffects.None, 0);
+            spriteBatch.End();
     
             // Bloom is drawn between the background and the foreground text, so the text drawn
             // after it is not bloomed.
             Game1.bloom.Draw(gameTime);
+
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
             // The header is placed 45 pixels below the top of the title-safe area. For example, a
             // 648-high safe area gives an offset of -324 + 45 = -279 from the centre.

@@ -808,7 +808,8 @@ namespace AvatarPoser.Menu_Classes
                                 scaleSnowboard[4] = 0.5f;
                                 scaleDirSnowboard[4] = 1;
                                 // The choice is written to Game1 on every step, not only on
-                                // confirm. B restores it from the value saved on confirm.
+                                // confirm, so the board shows it. B restores the board saved on
+                                // entering the panel.
                                 Game1.playerSnowboard[0] = currentSnowboardSelection;
                                 Game1.sndMenuSlide.Play(Game1.fSlideVolume * Game1.soundVolume, Game1.fSlidePitch, 0.0f);
                             }
@@ -1045,15 +1046,15 @@ namespace AvatarPoser.Menu_Classes
                                     scaleDirSnowboard[4] = 1;
                                     Game1.sndMenuClick.Play(Game1.fSlideVolume * Game1.soundVolume, Game1.fSlidePitch, 0.0f);
                                 }
-                                // Cancel restores the last confirmed board to both the cursor and
-                                // lastSnowboardSelection.
+                                // Cancel restores the last confirmed board, kept in
+                                // lastSnowboardSelection, to both the cursor and Game1.
                                 if ((Game1.gps[0].IsButtonDown(Buttons.B) && Game1.lastGPS[0].IsButtonUp(Buttons.B)) || (Game1.gps[0].IsButtonDown(Buttons.Back) && Game1.lastGPS[0].IsButtonUp(Buttons.Back)))
                                 {
                                     scaleBorder = scaleBorderMin;
                                     fadeBorder = fadeBorderMax;
 
-                                    currentSnowboardSelection = Game1.playerSnowboard[0];
-                                    lastSnowboardSelection = Game1.playerSnowboard[0];
+                                    currentSnowboardSelection = lastSnowboardSelection;
+                                    Game1.playerSnowboard[0] = lastSnowboardSelection;
 
                                     isSelectingSnowboard = false;
                                     Game1.sndMenuBack.Play(Game1.fBackVolume * Game1.soundVolume, Game1.fBackPitch, 0.0f);
@@ -1328,6 +1329,7 @@ namespace AvatarPoser.Menu_Classes
                                                     if (currentSelection == 1)
                                                     {
                                                         isSelectingSnowboard = true;
+                                                        lastSnowboardSelection = currentSnowboardSelection;
                                                     }
                                                 }
                                                 Game1.sndMenuSelect.Play(Game1.fSelectVolume * Game1.soundVolume, Game1.fSelectPitch, 0.0f);
@@ -1598,9 +1600,7 @@ namespace AvatarPoser.Menu_Classes
                                         Game1.playerIndex[1] = tp;
                                         isPlayer2Here = true;
                                         isPlayer2Ready = false;
-                                        // This sound is played at fSelectVolume without
-                                        // soundVolume, unlike the other menu sounds.
-                                        Game1.sndMenuKeySlide.Play(Game1.fSelectVolume, Game1.fSelectPitch, 0.0f);
+                                        Game1.sndMenuKeySlide.Play(Game1.fSelectVolume * Game1.soundVolume, Game1.fSelectPitch, 0.0f);
                                         break;
                                     }
                                 }
@@ -1675,7 +1675,7 @@ namespace AvatarPoser.Menu_Classes
                                 {
                                     Game1.avatars[(int)(Game1.playerIndex[1])].avatarDescriptionRandom = null;
                                     Game1.avatars[(int)(Game1.playerIndex[1])].LoadRandomAvatar();
-                                    scaleX = 1.5f;
+                                    scaleX2 = 1.5f;
                                     Game1.sndMenuRandomize.Play(Game1.fRandomizeVolume * Game1.soundVolume, Game1.fRandomizePitch, 0.0f);
                                 }
                             }
@@ -1983,7 +1983,6 @@ namespace AvatarPoser.Menu_Classes
                     {
                         if (Game1.bepu != null)
                         {
-                            Game1.bepu.Update(gameTime);
                             Game1.bepu.Camera[1].Update(D, Game1.gps[1]);
                         }
                     }
@@ -2296,7 +2295,7 @@ namespace AvatarPoser.Menu_Classes
                             }
                             spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-width / 4, -height / 2.5f), new Color(1.0f, 1.0f, 1.0f, 1.0f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Ease, SpriteEffects.None, 1);
                         }
-                        else
+                        if (!isPlayer1Here || isPlayer1Ready)
                         {
                             if (isPlayer1Here && isPlayer1Ready && fadeDir != -1)
                             {

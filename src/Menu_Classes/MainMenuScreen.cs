@@ -148,7 +148,7 @@ namespace AvatarPoser.Menu_Classes
                         // Fire has a 1 in 5 chance. Snow is only rolled when fire is off, so at
                         // most one of them is active.
                         if (Game1.r.Next(0, 5) == 0) { Game1.useFireParticles = true; } else { Game1.useFireParticles = false; }
-                        if (Game1.useFireParticles == false) { if (Game1.r.Next(0, 5) == 0) { Game1.useSnowParticles = true; } else { Game1.useSnowParticles = false; } }
+                        if (Game1.useFireParticles == false) { if (Game1.r.Next(0, 5) == 0) { Game1.useSnowParticles = true; } else { Game1.useSnowParticles = false; } } else { Game1.useSnowParticles = false; }
                     }
                 }
                 else if (Game1.player[2] != null && Game1.menuAvatar != null && Game1.isPaused == false && Game1.menuAvatar.isAvatarLoaded==true)

@@ -247,11 +247,11 @@ namespace AvatarPoser.Menu_Classes
                             if ((rowCount >= 0 && rowCount < 6) || (rowCount == 6 && colCount > 0) || (rowCount == 7 && colCount > 0 && colCount < 8) || (rowCount == 8 && colCount > 0 && colCount < 4))
                             {
                                 // Box centre in physics units: the texture y is flipped (image
-                                // rows grow downward, world Y grows up) and half a step is added
-                                // so the box sits over its tile, then everything is shifted by vh
+                                // rows grow downward, world Y grows up), so half a step is taken
+                                // off to reach the tile's centre, then everything is shifted by vh
                                 // so the logo is centred on the origin. With step 50 and boxScale
                                 // 0.025 each box is 1.25 units on a side.
-                                Box b = new Box(new Vector3(cx + step / 2, (float)Game1.texBepu.Height - cy + step / 2, 0) * boxScale - vh * boxScale, step * boxScale, step * boxScale, step * boxScale, 0.0005f);
+                                Box b = new Box(new Vector3(cx + step / 2, (float)Game1.texBepu.Height - cy - step / 2, 0) * boxScale - vh * boxScale, step * boxScale, step * boxScale, step * boxScale, 0.0005f);
                                 b.CollisionInformation.CollisionRules.Group = gboxes;
                                 boxes.Add(b);
                                 Game1.bepu.Space.Add(b);
@@ -671,14 +671,18 @@ namespace AvatarPoser.Menu_Classes
 
             //remove entities.
             ReadOnlyList<Entity> l = Game1.bepu.Space.Entities;
-            // Each entity is removed on its own with errors ignored. The loop walks Space.Entities
-            // while removing from it.
-            foreach (Entity b in l)
+            // Each entity is removed on its own with errors ignored. The loop walks a copy of
+            // Space.Entities, since removing changes the list.
+            foreach (Entity b in new List<Entity>(l))
             {
                 try { Game1.bepu.Space.Remove(b); }
                 catch { }
             }
 
+
+            //dispose of the tile textures.
+            foreach (Texture2D t in textures)
+                t.Dispose();
 
             // Sets the avatar to random.
             if (Game1.menuAvatar != null)

@@ -255,6 +255,7 @@ namespace AvatarPoser.Tests
 
         // Job 10 (trial): the board panel cycles all boards with wrap, B falls back to board 0,
         // only board 0 can be confirmed, and A on a locked board shows the snowboards notice.
+        // Then in the full game B after browsing puts back the board confirmed before.
         [Fact]
         public void TrialBoardPanelCyclesBoardsAndLocksAllButTheFirst()
         {
@@ -286,6 +287,26 @@ namespace AvatarPoser.Tests
             Press(Buttons.A);
             Assert.False(Get<bool>(screen, "isSelectingSnowboard"));
             Assert.Equal(0, Game1.playerSnowboard[0]);
+
+            Guide.MarkBoughtForTests(true);
+            try
+            {
+                Press(Buttons.A);
+                Press(Buttons.DPadRight);
+                Press(Buttons.A);
+                Assert.False(Get<bool>(screen, "isSelectingSnowboard"));
+                Press(Buttons.A);
+                Press(Buttons.DPadRight);
+                Assert.Equal(2, Game1.playerSnowboard[0]);
+                Press(Buttons.B);
+                Assert.False(Get<bool>(screen, "isSelectingSnowboard"));
+                Assert.Equal(1, Game1.playerSnowboard[0]);
+            }
+            finally
+            {
+                Guide.MarkBoughtForTests(false);
+                Game1.playerSnowboard[0] = 0;
+            }
         }
 
         // Job 11: Y in the board panel gives player one a new random avatar.

@@ -1,10 +1,11 @@
-// Stands in for BEPUphysics's ReadOnlyList<T>: a read-only view of a list. Enumerating it walks a
-// copy, so items may be removed from the list meanwhile.
+// Stands in for BEPUphysics's ReadOnlyList<T>: a read-only view of a list. Enumerating it walks the
+// list itself, so the list may not change meanwhile.
+using System.Collections;
 using System.Collections.Generic;
 
 namespace BEPUphysics.DataStructures
 {
-    public struct ReadOnlyList<T>
+    public struct ReadOnlyList<T> : IEnumerable<T>
     {
         private readonly List<T> list;
 
@@ -15,7 +16,17 @@ namespace BEPUphysics.DataStructures
 
         public List<T>.Enumerator GetEnumerator()
         {
-            return new List<T>(list).GetEnumerator();
+            return list.GetEnumerator();
+        }
+
+        IEnumerator<T> IEnumerable<T>.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
     }
 }
