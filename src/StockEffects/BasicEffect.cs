@@ -1,6 +1,6 @@
 using Microsoft.Xna.Framework.Graphics;
 
-// The Stock Effects sample's namespace; Actor.cs, Actor.3.cs and GameTerrain.cs import it.
+// The Stock Effects sample's namespace; Actor.cs, Actor.Update.cs and GameTerrain.cs import it.
 namespace StockEffects
 {
 }

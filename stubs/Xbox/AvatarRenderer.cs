@@ -1,6 +1,6 @@
 // Stands in for Microsoft.Xna.Framework.GamerServices.AvatarRenderer of XNA 4.0 (Xbox 360
 // avatars). There is no avatar model here: it holds a 71-bone skeleton built from the game's own
-// bone table (src/Actor.2.cs), a T-pose whose root is at the feet and whose root-to-head height is
+// bone table (src/Actor.CreateActor.cs), a T-pose whose root is at the feet and whose root-to-head height is
 // the description's Height, and draws the posed skeleton as plain lines. Expressions are ignored;
 // the lights are kept but not used.
 using System;
@@ -31,10 +31,10 @@ namespace Microsoft.Xna.Framework.GamerServices
         };
 
         // Joint positions (bone index, x, y, z) of the bones that have a place of their own, in the
-        // units and axes of the game's ragdoll (Actor.2.cs): box sizes over h, the pelvis centre at
+        // units and axes of the game's ragdoll (Actor.CreateActor.cs): box sizes over h, the pelvis centre at
         // the origin, facing -Z with the right arm along +X. Each joint is where the ragdoll's
         // joint anchor sits. The root is 2.6875 below the pelvis centre, where the game puts the
-        // avatar's root (Actor.4.cs); the head's top is 2.32 above it. Every other bone sits on
+        // avatar's root (Actor.DrawAndReset.cs); the head's top is 2.32 above it. Every other bone sits on
         // its parent.
         static readonly float[,] joints =
         {
@@ -130,7 +130,7 @@ namespace Microsoft.Xna.Framework.GamerServices
             // The bind transforms are relative to the parent. The root's turns the skeleton half
             // round about Y, back onto the ragdoll's axes: the game mirrors every bone rotation it
             // hands over into the skeleton's axes (Game1.3.cs) but places the root with the
-            // ragdoll's own rotation (Actor.4.cs), so the drawn skeleton lies on the ragdoll.
+            // ragdoll's own rotation (Actor.DrawAndReset.cs), so the drawn skeleton lies on the ragdoll.
             bindPose[0] = Matrix.CreateRotationY(MathHelper.Pi);
             for (int i = 1; i < BoneCount; i++)
             {
