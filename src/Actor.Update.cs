@@ -15,7 +15,6 @@ using StockEffects;
 using BEPUphysicsDrawer.Lines;
 using BEPUphysics.Vehicle;
 using BEPUphysics.MathExtensions;
-using BEPUphysics.RayTracing;
 using BEPUphysics.CollisionRuleManagement;
 using BEPUphysics.CollisionShapes.ConvexShapes;
 using BEPUphysics.Materials;
