@@ -795,7 +795,7 @@ namespace AvatarPoser
             // and is then moved to the start position. Swapping the two factors would swing the
             // position around the world origin.
             startingTransform = t *
-            Matrix.CreateTranslation(startingPosition); ;
+            Matrix.CreateTranslation(startingPosition);
 
             // This constructor replaces the field initializer values with its own tuning. The
             // constructor without a PlayerIndex keeps the initializer values (stabMult 1000,
