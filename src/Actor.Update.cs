@@ -510,8 +510,7 @@ namespace AvatarPoser
                 if (Game1.bepu.Space.RayCast(new Ray(startingPosition + Vector3.Up * 1000, Vector3.Down), 100000, rayCastFilter, out e))
                 {
                     Vector3 normal = Vector3.Normalize(new Vector3(e.HitData.Normal.X, e.HitData.Normal.Y, e.HitData.Normal.Z));
-                    Vector3 b = Vector3.Up;
-                    Vector3 v = Vector3.Cross(b, normal);
+                    Vector3 v = Vector3.Cross(Vector3.Up, normal);
                     // The board is held h + 2 units above the hit point.
                     sl.Settings.Servo.Goal = e.HitData.Location + Vector3.Up * (h + 2.0f);
                     // Surface tilt, taken from the cross of up and the normal, is combined with
