@@ -732,8 +732,8 @@ namespace AvatarPoser
         /// <param name="StartingPosition"></param>
         /// <param name="StartingOrientation"></param>
         /// <param name="PlayerNumber"></param>
-        /// <param name="PlayerInt"></param>
-        public Actor(Vector3 StartingPosition, Vector3 StartingOrientation, int PlayerNumber, PlayerIndex PlayerInt)
+        /// <param name="PlayerIndex"></param>
+        public Actor(Vector3 StartingPosition, Vector3 StartingOrientation, int PlayerNumber, PlayerIndex PlayerIndex)
         {
             playerNumber = PlayerNumber;
             // Player numbers 0 and 2 give a second index of 1. Every other value, including 1, 3
@@ -778,7 +778,7 @@ namespace AvatarPoser
             bodyZRot = startingOrientation.Z;
             // Only this constructor sets the controller index. The other one leaves playerIndex at
             // its default, PlayerIndex.One.
-            playerIndex = PlayerInt;
+            playerIndex = PlayerIndex;
 
 
             // XNA uses row vectors, so t ends up as Rx * Ry * Rz. A point is turned about X first,
