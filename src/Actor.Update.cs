@@ -92,36 +92,36 @@ namespace AvatarPoser
                     }
                     else
                     {
-                        float longest = 0;
-                        int longestNumber = 0;
+                        float slideSpeed = 0;
+                        int slidingBoneCount = 0;
 
                         if (Bones[0].isSliding)
                         {
-                            longest += Bones[0].bEntity.LinearVelocity.Length();
+                            slideSpeed += Bones[0].bEntity.LinearVelocity.Length();
 
-                            longestNumber++;
+                            slidingBoneCount++;
                         }
                         if (Bones[1].isSliding)
                         {
-                            longest += Bones[1].bEntity.LinearVelocity.Length();
+                            slideSpeed += Bones[1].bEntity.LinearVelocity.Length();
 
-                            longestNumber++;
+                            slidingBoneCount++;
                         }
                         if (Bones[2].isSliding)
                         {
-                            longest += Bones[2].bEntity.LinearVelocity.Length();
+                            slideSpeed += Bones[2].bEntity.LinearVelocity.Length();
 
-                            longestNumber++;
+                            slidingBoneCount++;
                         }
                         if (Bones[4].isSliding)
                         {
-                            longest += Bones[4].bEntity.LinearVelocity.Length();
+                            slideSpeed += Bones[4].bEntity.LinearVelocity.Length();
 
-                            longestNumber++;
+                            slidingBoneCount++;
                         }
 
-                        longest /= longestNumber;
-                        Game1.sndBoardI[playerNumber].Volume = MathHelper.SmoothStep(Game1.sndBoardI[playerNumber].Volume, MathHelper.Clamp(longest / 2000.0f, 0.0f, 0.5f * Game1.soundVolume), 0.25f);
+                        slideSpeed /= slidingBoneCount;
+                        Game1.sndBoardI[playerNumber].Volume = MathHelper.SmoothStep(Game1.sndBoardI[playerNumber].Volume, MathHelper.Clamp(slideSpeed / 2000.0f, 0.0f, 0.5f * Game1.soundVolume), 0.25f);
                         // Lower pitch marks the dead, sliding sound.
                         Game1.sndBoardI[playerNumber].Pitch = -0.5f;
                     }
