@@ -729,12 +729,12 @@ namespace AvatarPoser
                     }
                 }
                 float steerCap = 0.1f;
-                float steerThree = 0.2f;
+                float steerLerp = 0.2f;
                 // steerSpin shrinks steering as wheel spin rises. Spin 0 gives (450 - 0) / 400 =
                 // 1.125, spin 200 gives 250 / 400 = 0.625, and any spin of 400 or more gives 50 /
                 // 400 = 0.125. Steering never drops to zero.
                 float steerSpin = (450 - MathHelper.Clamp(Math.Abs(vehicle.Wheels[0].Shape.SpinVelocity), 0, 400)) / 400;
-                steerThree = 0.25f;
+                steerLerp = 0.25f;
                 float sideThing = xpl;
                 // sideThing flips with the spin direction, so steering stays consistent when
                 // riding backward.
@@ -752,17 +752,17 @@ namespace AvatarPoser
                 // zero each frame.
                 if (vehicle.Wheels[0].Shape.SpinVelocity >= 0)
                 {
-                    vehicle.Wheels[1].Shape.SteeringAngle = MathHelper.Lerp(vehicle.Wheels[1].Shape.SteeringAngle, -sideThing * steerCap * steerSpin, steerThree);
-                    vehicle.Wheels[3].Shape.SteeringAngle = MathHelper.Lerp(vehicle.Wheels[3].Shape.SteeringAngle, -sideThing * steerCap * steerSpin, steerThree);
-                    vehicle.Wheels[0].Shape.SteeringAngle = MathHelper.Lerp(0, sideThing * steerCap * steerSpin, steerThree);
-                    vehicle.Wheels[2].Shape.SteeringAngle = MathHelper.Lerp(0, sideThing * steerCap * steerSpin, steerThree);
+                    vehicle.Wheels[1].Shape.SteeringAngle = MathHelper.Lerp(vehicle.Wheels[1].Shape.SteeringAngle, -sideThing * steerCap * steerSpin, steerLerp);
+                    vehicle.Wheels[3].Shape.SteeringAngle = MathHelper.Lerp(vehicle.Wheels[3].Shape.SteeringAngle, -sideThing * steerCap * steerSpin, steerLerp);
+                    vehicle.Wheels[0].Shape.SteeringAngle = MathHelper.Lerp(0, sideThing * steerCap * steerSpin, steerLerp);
+                    vehicle.Wheels[2].Shape.SteeringAngle = MathHelper.Lerp(0, sideThing * steerCap * steerSpin, steerLerp);
                 }
                 else
                 {
-                    vehicle.Wheels[1].Shape.SteeringAngle = MathHelper.Lerp(0, -sideThing * steerCap * steerSpin, steerThree);
-                    vehicle.Wheels[3].Shape.SteeringAngle = MathHelper.Lerp(0, -sideThing * steerCap * steerSpin, steerThree);
-                    vehicle.Wheels[0].Shape.SteeringAngle = MathHelper.Lerp(vehicle.Wheels[0].Shape.SteeringAngle, sideThing * steerCap * steerSpin, steerThree);
-                    vehicle.Wheels[2].Shape.SteeringAngle = MathHelper.Lerp(vehicle.Wheels[2].Shape.SteeringAngle, sideThing * steerCap * steerSpin, steerThree);
+                    vehicle.Wheels[1].Shape.SteeringAngle = MathHelper.Lerp(0, -sideThing * steerCap * steerSpin, steerLerp);
+                    vehicle.Wheels[3].Shape.SteeringAngle = MathHelper.Lerp(0, -sideThing * steerCap * steerSpin, steerLerp);
+                    vehicle.Wheels[0].Shape.SteeringAngle = MathHelper.Lerp(vehicle.Wheels[0].Shape.SteeringAngle, sideThing * steerCap * steerSpin, steerLerp);
+                    vehicle.Wheels[2].Shape.SteeringAngle = MathHelper.Lerp(vehicle.Wheels[2].Shape.SteeringAngle, sideThing * steerCap * steerSpin, steerLerp);
                 }
                 // Beyond a 0.1 lean, wheel sliding friction eases toward the turning value;
                 // otherwise it eases toward the straight value.
