@@ -129,7 +129,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 
             // The bind transforms are relative to the parent. The root's turns the skeleton half
             // round about Y, back onto the ragdoll's axes: the game mirrors every bone rotation it
-            // hands over into the skeleton's axes (Game1.3.cs) but places the root with the
+            // hands over into the skeleton's axes (Game1.Update.cs) but places the root with the
             // ragdoll's own rotation (Actor.4.cs), so the drawn skeleton lies on the ragdoll.
             bindPose[0] = Matrix.CreateRotationY(MathHelper.Pi);
             for (int i = 1; i < BoneCount; i++)
