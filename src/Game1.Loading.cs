@@ -520,21 +520,21 @@ namespace AvatarPoser
 
             // The flight starts 1000 units in from the terrain's minimum corner. It ends 100 units
             // above bone 3 of player one.
-            Vector3 vPlayer1Location = new Vector3(-((gameTerrain.xLength * gameTerrain.xSpacing) / 2) + 1000,0, -((gameTerrain.zLength * gameTerrain.zSpacing) / 2) + 1000);
-            Vector3 vPlayer2Location = player[0].Bones[3].bEntity.Position + Vector3.Up * 100;
+            Vector3 vPathStart = new Vector3(-((gameTerrain.xLength * gameTerrain.xSpacing) / 2) + 1000,0, -((gameTerrain.zLength * gameTerrain.zSpacing) / 2) + 1000);
+            Vector3 vPathEnd = player[0].Bones[3].bEntity.Position + Vector3.Up * 100;
             float interSteps = 6;
 
-            float curDist1 = Vector3.Distance(vPlayer1Location, vPlayer2Location);
+            float curDist1 = Vector3.Distance(vPathStart, vPathEnd);
 
-            Vector3 PPP;
+            Vector3 pathPoint;
             // Samples the straight line at steps of 1/6. Each sample is dropped onto the terrain
             // with a downward ray starting 50000 units up and reaching 500000 units. Samples whose
             // ray hits no terrain are skipped, so nPath can hold fewer points than samples.
             float i = 0;
             while (i < 1)
             {
-                PPP = Vector3.Lerp(vPlayer1Location, vPlayer2Location, i);
-                if (bepu.Space.RayCast(new Ray(PPP + Vector3.Up * 50000,Vector3.Down), 500000.0f, rayCastFilter, out rayCastResult))
+                pathPoint = Vector3.Lerp(vPathStart, vPathEnd, i);
+                if (bepu.Space.RayCast(new Ray(pathPoint + Vector3.Up * 50000,Vector3.Down), 500000.0f, rayCastFilter, out rayCastResult))
                 {
                     if (numPlayers == 1)
                     {
