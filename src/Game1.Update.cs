@@ -672,11 +672,11 @@ namespace AvatarPoser
             {
                 // The vectors of −1 and the distance of −9999 mark these per-player values as
                 // unset before the new terrain is built.
-                playerSOCustom[0] = new Vector3(-1, -1, -1);
-                playerSPCustom[0] = new Vector3(-1, -1, -1);
+                playerSOCustom[0] = nullVector;
+                playerSPCustom[0] = nullVector;
                 playerCameraDistance[0] = -9999.0f;
-                playerSOCustom[1] = new Vector3(-1, -1, -1);
-                playerSPCustom[1] = new Vector3(-1, -1, -1);
+                playerSOCustom[1] = nullVector;
+                playerSPCustom[1] = nullVector;
                 playerCameraDistance[1] = -9999.0f;
                 // Trial mode always builds from trialSeed1, so every trial session gets the same
                 // level.
