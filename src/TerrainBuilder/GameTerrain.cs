@@ -764,7 +764,7 @@ l1Specular.Add(new Vector3(0, 0, 0));
             terrainY = -(terrainMinY);
             // Centres the grid on the world origin. For 1000 cells at a spacing of 10: X runs from
             // -5000 to +5000.
-            terrainOffsets = new Vector3(-(((float)xLength * (float)xSpacing) / 2), 0f, -(((float)zLength * (float)zSpacing) / 2));
+            terrainOffsets = new Vector3(-(((float)xLength * xSpacing) / 2), 0f, -(((float)zLength * zSpacing) / 2));
             terrain = new Terrain
             (heightData,
             new BEPUphysics.MathExtensions.AffineTransform(
@@ -798,7 +798,7 @@ l1Specular.Add(new Vector3(0, 0, 0));
             terrainVertexDeclaration = new VertexDeclaration(VertexTextured.VertexElements);
 
             //Initialize and fill the vertex buffers for each subdivision
-            sectionLength = (int)xLength / subdivisions1; //the amount of vertices in every section
+            sectionLength = xLength / subdivisions1; //the amount of vertices in every section
             tVertexBuffers = new VertexBuffer[subdivisions1, subdivisions1];
             for (int sectionX = 0; sectionX < subdivisions1 / 2; sectionX++)
             {
@@ -907,7 +907,7 @@ l1Specular.Add(new Vector3(0, 0, 0));
         /// </summary>
         public void LoadTerrainLOD0()
         {
-            sectionLength = (int)xLength / subdivisions1;//subdivision of all lods need to match
+            sectionLength = xLength / subdivisions1;//subdivision of all lods need to match
             // Three slots, one per LOD. The Draw lookup table stores 0, 1 or 2 straight into this
             // array.
             tiBuffers = new IndexBuffer[3];
@@ -962,7 +962,7 @@ l1Specular.Add(new Vector3(0, 0, 0));
         /// </summary>
         public void LoadTerrainLOD1()
         {
-            sectionLength2 = (int)xLength / subdivisions2;//subdivision of all lods need to match
+            sectionLength2 = xLength / subdivisions2;//subdivision of all lods need to match
 
             //load center
             int l = 1;
@@ -1237,7 +1237,7 @@ l1Specular.Add(new Vector3(0, 0, 0));
         /// </summary>
         public void LoadTerrainLOD2()
         {
-            sectionLength3 = (int)xLength / subdivisions3;//subdivision of all lods need to match
+            sectionLength3 = xLength / subdivisions3;//subdivision of all lods need to match
             // Overwrites the LOD1 sizing values. Calling LoadTerrainLOD1 again after this point
             // would size its buffer with the wrong numbers.
             v1 = 2;
