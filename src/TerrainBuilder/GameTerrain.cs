@@ -1949,8 +1949,7 @@ l1Specular.Add(new Vector3(0, 0, 0));
             {
                 // The -45° spin is applied before sorting, so the sort runs on the rotated Z. The
                 // +45° added below cancels it once the sort is done.
-                Matrix world = Matrix.CreateScale(sTrees[i]) * Matrix.CreateRotationY(rTrees[i]) * Matrix.CreateTranslation(vTrees[i]) * Matrix.CreateRotationY(MathHelper.ToRadians(-45));//spin the terrain after
-                treeTransforms[i] = world;
+                treeTransforms[i] = Matrix.CreateScale(sTrees[i]) * Matrix.CreateRotationY(rTrees[i]) * Matrix.CreateTranslation(vTrees[i]) * Matrix.CreateRotationY(MathHelper.ToRadians(-45));//spin the terrain after
             }
             //sort instance transform table
             for (int i = 0; i < vTrees.Count; i++)
@@ -1990,8 +1989,7 @@ l1Specular.Add(new Vector3(0, 0, 0));
             //write instance transform table
             for (int i = 0; i < vTrees.Count; i++)
             {
-                Matrix world = Matrix.CreateScale(sTrees[i]) * Matrix.CreateRotationY(rTrees[i]) * Matrix.CreateTranslation(vTrees[i]) * Matrix.CreateRotationY(MathHelper.ToRadians(-45));//spin the terrain after
-                treeTransforms[i] = world;
+                treeTransforms[i] = Matrix.CreateScale(sTrees[i]) * Matrix.CreateRotationY(rTrees[i]) * Matrix.CreateTranslation(vTrees[i]) * Matrix.CreateRotationY(MathHelper.ToRadians(-45));//spin the terrain after
             }
             //sort instance transform table
             for (int i = 0; i < vTrees.Count; i++)
