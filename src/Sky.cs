@@ -35,9 +35,9 @@ namespace AvatarPoser
             projection.M33 = projection.M34;
             projection.M43 = projection.M44;
 
-            foreach (ModelMesh meshtangent in Model.Meshes)
+            foreach (ModelMesh mesh in Model.Meshes)
             {
-                foreach (BasicEffect effect in meshtangent.Effects)
+                foreach (BasicEffect effect in mesh.Effects)
                 {
                     effect.View = view;
                     effect.Projection = projection;
@@ -45,7 +45,7 @@ namespace AvatarPoser
                     effect.Texture = Texture;
                     effect.TextureEnabled = true;
                 }
-                meshtangent.Draw();
+                mesh.Draw();
             }
             device.DepthStencilState = DepthStencilState.Default;
             // Restores fixed defaults rather than whatever state was set before the call.
