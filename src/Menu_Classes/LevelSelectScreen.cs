@@ -2225,17 +2225,17 @@ namespace AvatarPoser.Menu_Classes
                     {
                         // The name is scaled to fit within width/1.1, clamped to 0.5-1.0. Example:
                         // width 340 and a 400-px name give 340/400/1.1 ≈ 0.77.
-                        float textP1Ease = MathHelper.Clamp(width / Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName).X / 1.1f, 0.5f, 1.0f);
+                        float textP1Scale = MathHelper.Clamp(width / Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName).X / 1.1f, 0.5f, 1.0f);
                         // Black copies at ±1 and ±2 px give the name an outline. The copy at
                         // offset 1 has alpha 0, so only the 2 px ring is visible.
                         for (int i = 2; i >= 1; i--)
                         {
-                            spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-0 - i, -height / 2.5f - i - 10), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Ease, SpriteEffects.None, 1);
-                            spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-0 - i, -height / 2.5f + i - 10), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Ease, SpriteEffects.None, 1);
-                            spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(0 + i, -height / 2.5f + i - 10), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Ease, SpriteEffects.None, 1);
-                            spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(0 + i, -height / 2.5f - i - 10), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Ease, SpriteEffects.None, 1);
+                            spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-0 - i, -height / 2.5f - i - 10), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Scale, SpriteEffects.None, 1);
+                            spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-0 - i, -height / 2.5f + i - 10), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Scale, SpriteEffects.None, 1);
+                            spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(0 + i, -height / 2.5f + i - 10), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Scale, SpriteEffects.None, 1);
+                            spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(0 + i, -height / 2.5f - i - 10), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Scale, SpriteEffects.None, 1);
                         }
-                        spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(0, -height / 2.5f - 10), new Color(1.0f, 1.0f, 1.0f, 1.0f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Ease, SpriteEffects.None, 1);
+                        spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(0, -height / 2.5f - 10), new Color(1.0f, 1.0f, 1.0f, 1.0f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Scale, SpriteEffects.None, 1);
                     }
                     // The sprite batch must be ended before the 3D avatar draw and restarted after
                     // it.
@@ -2285,15 +2285,15 @@ namespace AvatarPoser.Menu_Classes
                         {
                             // Each of two players has half the panel, so the fit divisor is 2.2
                             // instead of 1.1.
-                            float textP1Ease = MathHelper.Clamp(width / Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName).X / 2.2f, 0.5f, 1.0f);
+                            float textP1Scale = MathHelper.Clamp(width / Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName).X / 2.2f, 0.5f, 1.0f);
                             for (int i = 2; i >= 1; i--)
                             {
-                                spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-width / 4 - i, -height / 2.5f - i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Ease, SpriteEffects.None, 1);
-                                spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-width / 4 - i, -height / 2.5f + i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Ease, SpriteEffects.None, 1);
-                                spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-width / 4 + i, -height / 2.5f + i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Ease, SpriteEffects.None, 1);
-                                spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-width / 4 + i, -height / 2.5f - i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Ease, SpriteEffects.None, 1);
+                                spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-width / 4 - i, -height / 2.5f - i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Scale, SpriteEffects.None, 1);
+                                spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-width / 4 - i, -height / 2.5f + i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Scale, SpriteEffects.None, 1);
+                                spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-width / 4 + i, -height / 2.5f + i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Scale, SpriteEffects.None, 1);
+                                spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-width / 4 + i, -height / 2.5f - i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Scale, SpriteEffects.None, 1);
                             }
-                            spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-width / 4, -height / 2.5f), new Color(1.0f, 1.0f, 1.0f, 1.0f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Ease, SpriteEffects.None, 1);
+                            spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-width / 4, -height / 2.5f), new Color(1.0f, 1.0f, 1.0f, 1.0f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Scale, SpriteEffects.None, 1);
                         }
                         if (!isPlayer1Here || isPlayer1Ready)
                         {
@@ -2336,15 +2336,15 @@ namespace AvatarPoser.Menu_Classes
                         {
                             if (fadeDir != -1)
                             {
-                                float textP2Ease = MathHelper.Clamp(width / Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName).X / 2.2f, 0.5f, 1.0f);
+                                float textP2Scale = MathHelper.Clamp(width / Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName).X / 2.2f, 0.5f, 1.0f);
                                 for (int i = 2; i >= 1; i--)
                                 {
-                                    spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[1])].playerName, positionSeed + new Vector2(width / 4 - i, -height / 2.5f - i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName) / 2, 1.0f * textP2Ease, SpriteEffects.None, 1);
-                                    spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[1])].playerName, positionSeed + new Vector2(width / 4 - i, -height / 2.5f + i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName) / 2, 1.0f * textP2Ease, SpriteEffects.None, 1);
-                                    spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[1])].playerName, positionSeed + new Vector2(width / 4 + i, -height / 2.5f + i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName) / 2, 1.0f * textP2Ease, SpriteEffects.None, 1);
-                                    spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[1])].playerName, positionSeed + new Vector2(width / 4 + i, -height / 2.5f - i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName) / 2, 1.0f * textP2Ease, SpriteEffects.None, 1);
+                                    spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[1])].playerName, positionSeed + new Vector2(width / 4 - i, -height / 2.5f - i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName) / 2, 1.0f * textP2Scale, SpriteEffects.None, 1);
+                                    spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[1])].playerName, positionSeed + new Vector2(width / 4 - i, -height / 2.5f + i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName) / 2, 1.0f * textP2Scale, SpriteEffects.None, 1);
+                                    spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[1])].playerName, positionSeed + new Vector2(width / 4 + i, -height / 2.5f + i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName) / 2, 1.0f * textP2Scale, SpriteEffects.None, 1);
+                                    spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[1])].playerName, positionSeed + new Vector2(width / 4 + i, -height / 2.5f - i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName) / 2, 1.0f * textP2Scale, SpriteEffects.None, 1);
                                 }
-                                spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[1])].playerName, positionSeed + new Vector2(width / 4, -height / 2.5f), new Color(1.0f, 1.0f, 1.0f, 1.0f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName) / 2, 1.0f * textP2Ease, SpriteEffects.None, 1);
+                                spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[1])].playerName, positionSeed + new Vector2(width / 4, -height / 2.5f), new Color(1.0f, 1.0f, 1.0f, 1.0f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName) / 2, 1.0f * textP2Scale, SpriteEffects.None, 1);
                             }
                             if (!isPlayer2Here || isPlayer2Ready)
                             {
@@ -2363,9 +2363,9 @@ namespace AvatarPoser.Menu_Classes
                             {
                                 if (!isPlayer2Ready)
                                 {
-                                    Vector2 whoFlag = new Vector2(50, 50);
-                                    spriteBatch.Draw(Game1.texLeftSelect, positionSeed + whoFlag + new Vector2(width / 3.75f - 230 - 1, 35), null, Color.White * alpha * 0.85f, 0.0f, Game1.texLeftSelectO, new Vector2(0.5f, 1.0f) * scaleSnowboard[2], SpriteEffects.None, 0.0f);
-                                    spriteBatch.Draw(Game1.texRightSelect, positionSeed + whoFlag + new Vector2(width / 3.75f - 5 - 1, 35), null, Color.White * alpha * 0.85f, 0.0f, Game1.texRightSelectO, new Vector2(0.5f, 1.0f) * scaleSnowboard[3], SpriteEffects.None, 0.0f);
+                                    Vector2 snowboardArrowOffset = new Vector2(50, 50);
+                                    spriteBatch.Draw(Game1.texLeftSelect, positionSeed + snowboardArrowOffset + new Vector2(width / 3.75f - 230 - 1, 35), null, Color.White * alpha * 0.85f, 0.0f, Game1.texLeftSelectO, new Vector2(0.5f, 1.0f) * scaleSnowboard[2], SpriteEffects.None, 0.0f);
+                                    spriteBatch.Draw(Game1.texRightSelect, positionSeed + snowboardArrowOffset + new Vector2(width / 3.75f - 5 - 1, 35), null, Color.White * alpha * 0.85f, 0.0f, Game1.texRightSelectO, new Vector2(0.5f, 1.0f) * scaleSnowboard[3], SpriteEffects.None, 0.0f);
                                 }
                             }
                         }
