@@ -223,7 +223,7 @@ namespace AvatarPoser.Menu_Classes
         {
             // Elapsed seconds for this frame, used for the transition timer, the board spin rate
             // and camera updates.
-            float D = (float)gameTime.ElapsedGameTime.TotalSeconds;
+            float dt = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             if (!Guide.IsVisible)
             {
@@ -253,7 +253,7 @@ namespace AvatarPoser.Menu_Classes
                 // again. Nothing in this class sets fadeDir to 0 while alpha is 0.
                 if (fadeDir == 0.0f && alpha == 0.0f && lifetime <= 1.0f)
                 {
-                    lifetime += D;
+                    lifetime += dt;
                 }
                 else if (fadeDir == 0.0f && alpha == 0.0f && lifetime >= 1.0f)
                 {
@@ -1917,8 +1917,8 @@ namespace AvatarPoser.Menu_Classes
                         if (isPlayer1Here && Game1.player[0] != null)
                         {
                             // The board spins at 70 degrees per second: the goal orientation turns
-                            // by 70°·D each frame. At 60 fps that is about 1.17° per frame.
-                            Game1.player[0].saBoard.Settings.Servo.Goal = Quaternion.CreateFromRotationMatrix(Matrix.CreateRotationY(MathHelper.ToRadians(70) * D)) * Game1.player[0].saBoard.Settings.Servo.Goal;
+                            // by 70°·dt each frame. At 60 fps that is about 1.17° per frame.
+                            Game1.player[0].saBoard.Settings.Servo.Goal = Quaternion.CreateFromRotationMatrix(Matrix.CreateRotationY(MathHelper.ToRadians(70) * dt)) * Game1.player[0].saBoard.Settings.Servo.Goal;
                             // The positional servo goal moves the avatar to a different offset
                             // from its stand for the board-choosing pose. The lerp amount is 1.0,
                             // so the goal jumps straight to the target.
@@ -1938,7 +1938,7 @@ namespace AvatarPoser.Menu_Classes
                         // half of the wider panel.
                         if (isPlayer1Here && Game1.player[0] != null)
                         {
-                            Game1.player[0].saBoard.Settings.Servo.Goal = Quaternion.CreateFromRotationMatrix(Matrix.CreateRotationY(MathHelper.ToRadians(70) * D)) * Game1.player[0].saBoard.Settings.Servo.Goal;
+                            Game1.player[0].saBoard.Settings.Servo.Goal = Quaternion.CreateFromRotationMatrix(Matrix.CreateRotationY(MathHelper.ToRadians(70) * dt)) * Game1.player[0].saBoard.Settings.Servo.Goal;
                             if (isSelectingSnowboard)
                             {
                                 Game1.player[0].sl.Settings.Servo.Goal = Vector3.Lerp(Game1.player[0].sl.Settings.Servo.Goal, p1Pos + new Vector3(-10.5f, 14 + 0.0f, 24 - 1), 1.0f);
@@ -1950,7 +1950,7 @@ namespace AvatarPoser.Menu_Classes
                         }
                         if (isPlayer2Here && Game1.player[1] != null)
                         {
-                            Game1.player[1].saBoard.Settings.Servo.Goal = Quaternion.CreateFromRotationMatrix(Matrix.CreateRotationY(MathHelper.ToRadians(70) * D)) * Game1.player[1].saBoard.Settings.Servo.Goal;
+                            Game1.player[1].saBoard.Settings.Servo.Goal = Quaternion.CreateFromRotationMatrix(Matrix.CreateRotationY(MathHelper.ToRadians(70) * dt)) * Game1.player[1].saBoard.Settings.Servo.Goal;
                             // Player two stays in the board-choosing pose until ready, then moves
                             // to the standing pose.
                             if (!isPlayer2Ready)
@@ -1976,14 +1976,14 @@ namespace AvatarPoser.Menu_Classes
                         if (Game1.bepu != null)
                         {
                             Game1.bepu.Update(gameTime);
-                            Game1.bepu.Camera[0].Update(D, Game1.gps[0]);
+                            Game1.bepu.Camera[0].Update(dt, Game1.gps[0]);
                         }
                     }
                     if (Game1.player[1] != null)
                     {
                         if (Game1.bepu != null)
                         {
-                            Game1.bepu.Camera[1].Update(D, Game1.gps[1]);
+                            Game1.bepu.Camera[1].Update(dt, Game1.gps[1]);
                         }
                     }
                 }
