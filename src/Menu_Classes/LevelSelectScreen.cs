@@ -182,8 +182,7 @@ namespace AvatarPoser.Menu_Classes
                 }
                 if (currentNumber != String.Empty)
                 {
-                    bool success = int.TryParse(currentNumber, out currentDisplay);
-                    if (!success)
+                    if (!int.TryParse(currentNumber, out currentDisplay))
                     {
                         currentDisplay = -1;
                     }
@@ -973,8 +972,7 @@ namespace AvatarPoser.Menu_Classes
                         {
                             int r = Game1.r.Next(1, 999999999);
                             currentDigits = new List<int>();
-                            string currentNumber = r.ToString();
-                            foreach (char c in currentNumber)
+                            foreach (char c in r.ToString())
                             {
                                 currentDigits.Add(int.Parse(c.ToString()));
                             }
@@ -1007,8 +1005,7 @@ namespace AvatarPoser.Menu_Classes
                                 }
                                 if (currentNumber != String.Empty)
                                 {
-                                    bool success = int.TryParse(currentNumber, out currentDisplay);
-                                    if (!success)
+                                    if (!int.TryParse(currentNumber, out currentDisplay))
                                     {
                                         currentDisplay = -1;
                                     }
@@ -1894,8 +1891,7 @@ namespace AvatarPoser.Menu_Classes
                         {
                             // Nine digits at most always fit in an int. The -1 fallback covers any
                             // parse that still fails.
-                            bool success = int.TryParse(currentNumber, out currentDisplay);
-                            if (!success)
+                            if (!int.TryParse(currentNumber, out currentDisplay))
                             {
                                 currentDisplay = -1;
                             }
