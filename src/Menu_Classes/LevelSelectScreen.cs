@@ -207,11 +207,11 @@ namespace AvatarPoser.Menu_Classes
                 Game1.bepu = new AvatarPoser.BEPUSystems.BEPUSystem(Game1.myContent);
                 // tr is set to 1/240 (about 0.00417) on both paths, so a reused physics system
                 // also runs at this screen's rate.
-                Game1.bepu.tr = (1.0f) / 240.0f;
+                Game1.bepu.tr = 1.0f / 240.0f;
             }
             else
             {
-                Game1.bepu.tr = ((1.0f) / 240.0f);
+                Game1.bepu.tr = 1.0f / 240.0f;
             }
         }
         /// <summary>
