@@ -182,8 +182,7 @@ namespace AvatarPoser.Menu_Classes
                 }
                 if (currentNumber != String.Empty)
                 {
-                    bool success = int.TryParse(currentNumber, out currentDisplay);
-                    if (!success)
+                    if (!int.TryParse(currentNumber, out currentDisplay))
                     {
                         currentDisplay = -1;
                     }
@@ -208,11 +207,11 @@ namespace AvatarPoser.Menu_Classes
                 Game1.bepu = new AvatarPoser.BEPUSystems.BEPUSystem(Game1.myContent);
                 // tr is set to 1/240 (about 0.00417) on both paths, so a reused physics system
                 // also runs at this screen's rate.
-                Game1.bepu.tr = (1.0f) / 240.0f;
+                Game1.bepu.tr = 1.0f / 240.0f;
             }
             else
             {
-                Game1.bepu.tr = ((1.0f) / 240.0f);
+                Game1.bepu.tr = 1.0f / 240.0f;
             }
         }
         /// <summary>
@@ -223,7 +222,7 @@ namespace AvatarPoser.Menu_Classes
         {
             // Elapsed seconds for this frame, used for the transition timer, the board spin rate
             // and camera updates.
-            float D = (float)gameTime.ElapsedGameTime.TotalSeconds;
+            float dt = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             if (!Guide.IsVisible)
             {
@@ -253,7 +252,7 @@ namespace AvatarPoser.Menu_Classes
                 // again. Nothing in this class sets fadeDir to 0 while alpha is 0.
                 if (fadeDir == 0.0f && alpha == 0.0f && lifetime <= 1.0f)
                 {
-                    lifetime += D;
+                    lifetime += dt;
                 }
                 else if (fadeDir == 0.0f && alpha == 0.0f && lifetime >= 1.0f)
                 {
@@ -973,8 +972,7 @@ namespace AvatarPoser.Menu_Classes
                         {
                             int r = Game1.r.Next(1, 999999999);
                             currentDigits = new List<int>();
-                            string currentNumber = r.ToString();
-                            foreach (char c in currentNumber)
+                            foreach (char c in r.ToString())
                             {
                                 currentDigits.Add(int.Parse(c.ToString()));
                             }
@@ -1007,8 +1005,7 @@ namespace AvatarPoser.Menu_Classes
                                 }
                                 if (currentNumber != String.Empty)
                                 {
-                                    bool success = int.TryParse(currentNumber, out currentDisplay);
-                                    if (!success)
+                                    if (!int.TryParse(currentNumber, out currentDisplay))
                                     {
                                         currentDisplay = -1;
                                     }
@@ -1894,8 +1891,7 @@ namespace AvatarPoser.Menu_Classes
                         {
                             // Nine digits at most always fit in an int. The -1 fallback covers any
                             // parse that still fails.
-                            bool success = int.TryParse(currentNumber, out currentDisplay);
-                            if (!success)
+                            if (!int.TryParse(currentNumber, out currentDisplay))
                             {
                                 currentDisplay = -1;
                             }
@@ -1917,8 +1913,8 @@ namespace AvatarPoser.Menu_Classes
                         if (isPlayer1Here && Game1.player[0] != null)
                         {
                             // The board spins at 70 degrees per second: the goal orientation turns
-                            // by 70°·D each frame. At 60 fps that is about 1.17° per frame.
-                            Game1.player[0].saBoard.Settings.Servo.Goal = Quaternion.CreateFromRotationMatrix(Matrix.CreateRotationY(MathHelper.ToRadians(70) * D)) * Game1.player[0].saBoard.Settings.Servo.Goal;
+                            // by 70°·dt each frame. At 60 fps that is about 1.17° per frame.
+                            Game1.player[0].saBoard.Settings.Servo.Goal = Quaternion.CreateFromRotationMatrix(Matrix.CreateRotationY(MathHelper.ToRadians(70) * dt)) * Game1.player[0].saBoard.Settings.Servo.Goal;
                             // The positional servo goal moves the avatar to a different offset
                             // from its stand for the board-choosing pose. The lerp amount is 1.0,
                             // so the goal jumps straight to the target.
@@ -1938,7 +1934,7 @@ namespace AvatarPoser.Menu_Classes
                         // half of the wider panel.
                         if (isPlayer1Here && Game1.player[0] != null)
                         {
-                            Game1.player[0].saBoard.Settings.Servo.Goal = Quaternion.CreateFromRotationMatrix(Matrix.CreateRotationY(MathHelper.ToRadians(70) * D)) * Game1.player[0].saBoard.Settings.Servo.Goal;
+                            Game1.player[0].saBoard.Settings.Servo.Goal = Quaternion.CreateFromRotationMatrix(Matrix.CreateRotationY(MathHelper.ToRadians(70) * dt)) * Game1.player[0].saBoard.Settings.Servo.Goal;
                             if (isSelectingSnowboard)
                             {
                                 Game1.player[0].sl.Settings.Servo.Goal = Vector3.Lerp(Game1.player[0].sl.Settings.Servo.Goal, p1Pos + new Vector3(-10.5f, 14 + 0.0f, 24 - 1), 1.0f);
@@ -1950,7 +1946,7 @@ namespace AvatarPoser.Menu_Classes
                         }
                         if (isPlayer2Here && Game1.player[1] != null)
                         {
-                            Game1.player[1].saBoard.Settings.Servo.Goal = Quaternion.CreateFromRotationMatrix(Matrix.CreateRotationY(MathHelper.ToRadians(70) * D)) * Game1.player[1].saBoard.Settings.Servo.Goal;
+                            Game1.player[1].saBoard.Settings.Servo.Goal = Quaternion.CreateFromRotationMatrix(Matrix.CreateRotationY(MathHelper.ToRadians(70) * dt)) * Game1.player[1].saBoard.Settings.Servo.Goal;
                             // Player two stays in the board-choosing pose until ready, then moves
                             // to the standing pose.
                             if (!isPlayer2Ready)
@@ -1976,14 +1972,14 @@ namespace AvatarPoser.Menu_Classes
                         if (Game1.bepu != null)
                         {
                             Game1.bepu.Update(gameTime);
-                            Game1.bepu.Camera[0].Update(D, Game1.gps[0]);
+                            Game1.bepu.Camera[0].Update(dt, Game1.gps[0]);
                         }
                     }
                     if (Game1.player[1] != null)
                     {
                         if (Game1.bepu != null)
                         {
-                            Game1.bepu.Camera[1].Update(D, Game1.gps[1]);
+                            Game1.bepu.Camera[1].Update(dt, Game1.gps[1]);
                         }
                     }
                 }
@@ -2225,17 +2221,17 @@ namespace AvatarPoser.Menu_Classes
                     {
                         // The name is scaled to fit within width/1.1, clamped to 0.5-1.0. Example:
                         // width 340 and a 400-px name give 340/400/1.1 ≈ 0.77.
-                        float textP1Ease = MathHelper.Clamp(width / Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName).X / 1.1f, 0.5f, 1.0f);
+                        float textP1Scale = MathHelper.Clamp(width / Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName).X / 1.1f, 0.5f, 1.0f);
                         // Black copies at ±1 and ±2 px give the name an outline. The copy at
                         // offset 1 has alpha 0, so only the 2 px ring is visible.
                         for (int i = 2; i >= 1; i--)
                         {
-                            spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-0 - i, -height / 2.5f - i - 10), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Ease, SpriteEffects.None, 1);
-                            spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-0 - i, -height / 2.5f + i - 10), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Ease, SpriteEffects.None, 1);
-                            spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(0 + i, -height / 2.5f + i - 10), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Ease, SpriteEffects.None, 1);
-                            spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(0 + i, -height / 2.5f - i - 10), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Ease, SpriteEffects.None, 1);
+                            spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-0 - i, -height / 2.5f - i - 10), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Scale, SpriteEffects.None, 1);
+                            spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-0 - i, -height / 2.5f + i - 10), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Scale, SpriteEffects.None, 1);
+                            spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(0 + i, -height / 2.5f + i - 10), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Scale, SpriteEffects.None, 1);
+                            spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(0 + i, -height / 2.5f - i - 10), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Scale, SpriteEffects.None, 1);
                         }
-                        spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(0, -height / 2.5f - 10), new Color(1.0f, 1.0f, 1.0f, 1.0f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Ease, SpriteEffects.None, 1);
+                        spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(0, -height / 2.5f - 10), new Color(1.0f, 1.0f, 1.0f, 1.0f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Scale, SpriteEffects.None, 1);
                     }
                     // The sprite batch must be ended before the 3D avatar draw and restarted after
                     // it.
@@ -2285,15 +2281,15 @@ namespace AvatarPoser.Menu_Classes
                         {
                             // Each of two players has half the panel, so the fit divisor is 2.2
                             // instead of 1.1.
-                            float textP1Ease = MathHelper.Clamp(width / Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName).X / 2.2f, 0.5f, 1.0f);
+                            float textP1Scale = MathHelper.Clamp(width / Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName).X / 2.2f, 0.5f, 1.0f);
                             for (int i = 2; i >= 1; i--)
                             {
-                                spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-width / 4 - i, -height / 2.5f - i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Ease, SpriteEffects.None, 1);
-                                spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-width / 4 - i, -height / 2.5f + i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Ease, SpriteEffects.None, 1);
-                                spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-width / 4 + i, -height / 2.5f + i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Ease, SpriteEffects.None, 1);
-                                spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-width / 4 + i, -height / 2.5f - i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Ease, SpriteEffects.None, 1);
+                                spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-width / 4 - i, -height / 2.5f - i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Scale, SpriteEffects.None, 1);
+                                spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-width / 4 - i, -height / 2.5f + i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Scale, SpriteEffects.None, 1);
+                                spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-width / 4 + i, -height / 2.5f + i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Scale, SpriteEffects.None, 1);
+                                spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-width / 4 + i, -height / 2.5f - i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Scale, SpriteEffects.None, 1);
                             }
-                            spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-width / 4, -height / 2.5f), new Color(1.0f, 1.0f, 1.0f, 1.0f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Ease, SpriteEffects.None, 1);
+                            spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[0])].playerName, positionSeed + new Vector2(-width / 4, -height / 2.5f), new Color(1.0f, 1.0f, 1.0f, 1.0f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[0])].playerName) / 2, 1.0f * textP1Scale, SpriteEffects.None, 1);
                         }
                         if (!isPlayer1Here || isPlayer1Ready)
                         {
@@ -2336,15 +2332,15 @@ namespace AvatarPoser.Menu_Classes
                         {
                             if (fadeDir != -1)
                             {
-                                float textP2Ease = MathHelper.Clamp(width / Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName).X / 2.2f, 0.5f, 1.0f);
+                                float textP2Scale = MathHelper.Clamp(width / Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName).X / 2.2f, 0.5f, 1.0f);
                                 for (int i = 2; i >= 1; i--)
                                 {
-                                    spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[1])].playerName, positionSeed + new Vector2(width / 4 - i, -height / 2.5f - i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName) / 2, 1.0f * textP2Ease, SpriteEffects.None, 1);
-                                    spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[1])].playerName, positionSeed + new Vector2(width / 4 - i, -height / 2.5f + i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName) / 2, 1.0f * textP2Ease, SpriteEffects.None, 1);
-                                    spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[1])].playerName, positionSeed + new Vector2(width / 4 + i, -height / 2.5f + i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName) / 2, 1.0f * textP2Ease, SpriteEffects.None, 1);
-                                    spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[1])].playerName, positionSeed + new Vector2(width / 4 + i, -height / 2.5f - i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName) / 2, 1.0f * textP2Ease, SpriteEffects.None, 1);
+                                    spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[1])].playerName, positionSeed + new Vector2(width / 4 - i, -height / 2.5f - i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName) / 2, 1.0f * textP2Scale, SpriteEffects.None, 1);
+                                    spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[1])].playerName, positionSeed + new Vector2(width / 4 - i, -height / 2.5f + i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName) / 2, 1.0f * textP2Scale, SpriteEffects.None, 1);
+                                    spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[1])].playerName, positionSeed + new Vector2(width / 4 + i, -height / 2.5f + i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName) / 2, 1.0f * textP2Scale, SpriteEffects.None, 1);
+                                    spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[1])].playerName, positionSeed + new Vector2(width / 4 + i, -height / 2.5f - i), new Color(0.0f, 0.0f, 0.0f, ((float)i - 1) / 1.5f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName) / 2, 1.0f * textP2Scale, SpriteEffects.None, 1);
                                 }
-                                spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[1])].playerName, positionSeed + new Vector2(width / 4, -height / 2.5f), new Color(1.0f, 1.0f, 1.0f, 1.0f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName) / 2, 1.0f * textP2Ease, SpriteEffects.None, 1);
+                                spriteBatch.DrawString(Game1.sfAndy, Game1.avatars[(int)(Game1.playerIndex[1])].playerName, positionSeed + new Vector2(width / 4, -height / 2.5f), new Color(1.0f, 1.0f, 1.0f, 1.0f), 0.0f, Game1.sfAndy.MeasureString(Game1.avatars[(int)(Game1.playerIndex[1])].playerName) / 2, 1.0f * textP2Scale, SpriteEffects.None, 1);
                             }
                             if (!isPlayer2Here || isPlayer2Ready)
                             {
@@ -2363,9 +2359,9 @@ namespace AvatarPoser.Menu_Classes
                             {
                                 if (!isPlayer2Ready)
                                 {
-                                    Vector2 whoFlag = new Vector2(50, 50);
-                                    spriteBatch.Draw(Game1.texLeftSelect, positionSeed + whoFlag + new Vector2(width / 3.75f - 230 - 1, 35), null, Color.White * alpha * 0.85f, 0.0f, Game1.texLeftSelectO, new Vector2(0.5f, 1.0f) * scaleSnowboard[2], SpriteEffects.None, 0.0f);
-                                    spriteBatch.Draw(Game1.texRightSelect, positionSeed + whoFlag + new Vector2(width / 3.75f - 5 - 1, 35), null, Color.White * alpha * 0.85f, 0.0f, Game1.texRightSelectO, new Vector2(0.5f, 1.0f) * scaleSnowboard[3], SpriteEffects.None, 0.0f);
+                                    Vector2 snowboardArrowOffset = new Vector2(50, 50);
+                                    spriteBatch.Draw(Game1.texLeftSelect, positionSeed + snowboardArrowOffset + new Vector2(width / 3.75f - 230 - 1, 35), null, Color.White * alpha * 0.85f, 0.0f, Game1.texLeftSelectO, new Vector2(0.5f, 1.0f) * scaleSnowboard[2], SpriteEffects.None, 0.0f);
+                                    spriteBatch.Draw(Game1.texRightSelect, positionSeed + snowboardArrowOffset + new Vector2(width / 3.75f - 5 - 1, 35), null, Color.White * alpha * 0.85f, 0.0f, Game1.texRightSelectO, new Vector2(0.5f, 1.0f) * scaleSnowboard[3], SpriteEffects.None, 0.0f);
                                 }
                             }
                         }
