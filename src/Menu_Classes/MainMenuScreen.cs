@@ -316,7 +316,7 @@ namespace AvatarPoser.Menu_Classes
                         if (currentSelection == 1)
                         {
                             UnloadActor();
-                            Game1.numPlayers = 2; ;
+                            Game1.numPlayers = 2;
                             Game1.sndMenuSelect.Play(Game1.fSelectVolume * Game1.soundVolume, Game1.fSelectPitch, 0f);
                             Game1.levelSelectScreen = new LevelSelectScreen(bgAlpha);
                             Game1.tActor = 0;

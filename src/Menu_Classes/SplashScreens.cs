@@ -185,7 +185,7 @@ namespace AvatarPoser.Menu_Classes
                 Game1.player[2].jBoard1.IsActive = false;
                 Game1.player[2].jBoard2.IsActive = false;
                 // The unused board body is parked far below the scene instead of being removed.
-                Game1.player[2].eBoard1.Position = Vector3.Down * 1000f; ;
+                Game1.player[2].eBoard1.Position = Vector3.Down * 1000f;
 
                 //set our stuff.
                 foreach (Bone b in Game1.player[2].Bones)
