@@ -670,10 +670,9 @@ namespace AvatarPoser.Menu_Classes
             Game1.tActor = 0f;
 
             //remove entities.
-            ReadOnlyList<Entity> l = Game1.bepu.Space.Entities;
             // Each entity is removed on its own with errors ignored. The loop walks a copy of
             // Space.Entities, since removing changes the list.
-            foreach (Entity b in new List<Entity>(l))
+            foreach (Entity b in new List<Entity>(Game1.bepu.Space.Entities))
             {
                 try { Game1.bepu.Space.Remove(b); }
                 catch { }
