@@ -48,7 +48,7 @@ namespace AvatarPoser.Menu_Classes
             if (Game1.bepu == null)
             {
                 Game1.bepu = new BEPUSystem(Game1.myContent);
-                Game1.bepu.tr = 4.16666666666667E-03f;
+                Game1.bepu.tr = 1f / 240f;
             }
         }     
         
@@ -208,7 +208,7 @@ namespace AvatarPoser.Menu_Classes
                         Game1.bepu.Space.ThreadManager.RemoveThread();
                         Game1.bepu.Space.ThreadManager.RemoveThread();
                         Game1.bepu.ResetSpace();
-                        Game1.bepu.tr = 4.16666666666667E-03f;
+                        Game1.bepu.tr = 1f / 240f;
                         Game1.tActor = 0;
                     }
                 }

@@ -151,7 +151,7 @@ namespace AvatarPoser.Menu_Classes
             // Gravity starts at zero so the logo boxes hang in place. It is ramped up later once
             // lifetime2 passes 6.
             Game1.bepu.Space.ForceUpdater.Gravity = new Vector3(0, 0, 0);
-            Game1.bepu.tr = 0.016666668f;
+            Game1.bepu.tr = 1f / 60f;
             Game1.bepu.Space.Solver.IterationLimit = 15;
 
             //add collisions
