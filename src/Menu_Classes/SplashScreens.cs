@@ -151,7 +151,7 @@ namespace AvatarPoser.Menu_Classes
             // Gravity starts at zero so the logo boxes hang in place. It is ramped up later once
             // lifetime2 passes 6.
             Game1.bepu.Space.ForceUpdater.Gravity = new Vector3(0, 0, 0);
-            Game1.bepu.tr = 0.016666668f;
+            Game1.bepu.tr = 1f / 60f;
             Game1.bepu.Space.Solver.IterationLimit = 15;
 
             //add collisions
@@ -185,7 +185,7 @@ namespace AvatarPoser.Menu_Classes
                 Game1.player[2].jBoard1.IsActive = false;
                 Game1.player[2].jBoard2.IsActive = false;
                 // The unused board body is parked far below the scene instead of being removed.
-                Game1.player[2].eBoard1.Position = Vector3.Down * 1000f; ;
+                Game1.player[2].eBoard1.Position = Vector3.Down * 1000f;
 
                 //set our stuff.
                 foreach (Bone b in Game1.player[2].Bones)
@@ -670,10 +670,9 @@ namespace AvatarPoser.Menu_Classes
             Game1.tActor = 0f;
 
             //remove entities.
-            ReadOnlyList<Entity> l = Game1.bepu.Space.Entities;
             // Each entity is removed on its own with errors ignored. The loop walks a copy of
             // Space.Entities, since removing changes the list.
-            foreach (Entity b in new List<Entity>(l))
+            foreach (Entity b in new List<Entity>(Game1.bepu.Space.Entities))
             {
                 try { Game1.bepu.Space.Remove(b); }
                 catch { }
