@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using BEPUphysicsDrawer.Models;
 using BEPUphysics;
-using Microsoft.Xna.Framework.Avatar;
 using BEPUphysics.Entities.Prefabs;
 using BEPUphysics.BroadPhaseEntries.MobileCollidables;
 using BEPUphysics.CollisionTests;
